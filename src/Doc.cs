@@ -1331,6 +1331,14 @@ namespace XConsole
         }
 
         /// <summary>
+        /// Stores a step with sending and links on, as the windows' own controls do.
+        /// </summary>
+        public int DatSet(string strTitle, int nDev, int nIO, int nCh, int nAux, int nDat)
+        {
+            return DatSet(strTitle, nDev, nIO, nCh, nAux, nDat, true, true);
+        }
+
+        /// <summary>
         /// Inverse of DatGetUsr. It parses the text and stores the first step whose value is at or
         /// above it, searching section 1, then 2, then 3. If no step qualifies, nothing is stored.
         /// </summary>

@@ -5,7 +5,7 @@ namespace XConsole
     /// matching typed accessor. For example, strDelayUnit needs GetParamStr and strCommPort needs
     /// GetParamInt; a mismatched getter returns its default.
     /// </summary>
-    public class ConfigInfo : CtlBase
+    public class Config : CtlBase
     {
         // Sys
         public const string strDevMax = "Int_DevMax";
@@ -112,9 +112,52 @@ namespace XConsole
         /// The base starts with an empty list. Entries must be added to strParam before any setter
         /// has an effect, since setters never create them.
         /// </summary>
-        public ConfigInfo()
+        public Config()
         {
 
+        }
+
+        /// <summary>
+        /// Adds every title above with its default value. Link keys hold one value per link group
+        /// (members are 1-based device and channel numbers, 0 for none); connection keys hold one
+        /// value per device (the port as a list index, the IP as four octets).
+        /// </summary>
+        public void Init()
+        {
+            int i;
+            strParam.Clear();
+            strParam.Add(strDevMax + ":16");
+            strParam.Add(strCommType + ":0");
+            strParam.Add(strCommOnline + ":" + Values("0", 16));
+            strParam.Add(strCommPort + ":" + Values("0", 16));
+            strParam.Add(strCommIP1 + ":" + Values("0", 16));
+            strParam.Add(strCommIP2 + ":" + Values("0", 16));
+            strParam.Add(strCommIP3 + ":" + Values("0", 16));
+            strParam.Add(strCommIP4 + ":" + Values("0", 16));
+            strParam.Add(strDelayTemp + ":20");
+            strParam.Add(strDelayUnit + ":m");
+            strParam.Add(strRectApp + ":0,0,1024,768");
+            strParam.Add(strGraphPlotMin + ":-18");
+            strParam.Add(strGraphPlotMax + ":18");
+            string[] strColor = { "255,255,0", "0,255,0", "0,255,255", "255,0,255", "255,128,0", "128,128,255", "255,0,0", "255,255,255" };
+            for (i = 0; i < 16; i++) strParam.Add("Color_GraphMag" + sys.NumToStr(i < 8 ? i + 1 : i + 3) + ":" + strColor[i % 8]);
+            for (i = 0; i < 16; i++) strParam.Add("Color_GraphPhase" + sys.NumToStr(i < 8 ? i + 1 : i + 3) + ":" + strColor[i % 8]);
+            strParam.Add(strLinkName + ":" + Values("", 32));
+            string[] strLink = { strLinkEnable, strLinkDevices, strLinkIO, strLinkModMute, strLinkModGain, strLinkModPol,
+                strLinkModDelay, strLinkModEQ, strLinkModGEQ, strLinkModXOver, strLinkModComp, strLinkModLimit, strLinkModMix };
+            for (i = 0; i < strLink.Length; i++) strParam.Add(strLink[i] + ":" + Values("0", 32));
+            for (i = 1; i <= 8; i++)
+            {
+                strParam.Add("Int_LinkDev" + sys.NumToStr(i) + ":" + Values("0", 32));
+                strParam.Add("Int_LinkCh" + sys.NumToStr(i) + ":" + Values("0", 32));
+            }
+        }
+
+        private string Values(string strValue, int nCount)
+        {
+            string str = strValue;
+            for (int i = 1; i < nCount; i++) str += "," + strValue;
+            return str;
         }
     }
 }
