@@ -526,8 +526,7 @@ namespace XConsole
                 if (xrd != null) xrd.Close();
             }
 
-            int idirection = strFile.LastIndexOf('\\');
-            if (idirection < 0) idirection = 0;
+            int idirection = strFile.LastIndexOfAny(new char[] { '\\', '/' });
             strFileName[nDev] = sys.SubString(strFile, idirection + 1, -1);
             // bProg is cleared whether or not the format check passes, and values read before a
             // failure stay in dat.
@@ -633,8 +632,7 @@ namespace XConsole
             }
             doc.Save(xwt);
             xwt.Close();
-            int idirection = strFile.LastIndexOf('\\');
-            if (idirection < 0) idirection = 0;
+            int idirection = strFile.LastIndexOfAny(new char[] { '\\', '/' });
             strFileName[nDev] = sys.SubString(strFile, idirection + 1, -1);
             bProg[nDev] = false;
         }
@@ -782,7 +780,7 @@ namespace XConsole
             XmlTextWriter xwt;
 
             // strFile is expected to contain a folder; the presets are looked for there.
-            idirection = strFile.LastIndexOf('\\');
+            idirection = strFile.LastIndexOfAny(new char[] { '\\', '/' });
             strPath = "";
             if (idirection >= 0) strPath = strFile.Substring(0, idirection + 1);
 
@@ -815,7 +813,7 @@ namespace XConsole
                     // Each found preset is loaded into dat[nDev], so after saving the device holds
                     // the values of the last preset found. XmlDatOpen also updates strFileName,
                     // strXmlFileName and bProg.
-                    XmlDatOpen(nDev, false, strPresetname + ".xdat");
+                    XmlDatOpen(nDev, false, strPath + strPresetname + ".xdat");
                     preset = XmlCreateElement(doc, strPresetname, "", doc.DocumentElement);
                     for (ch = 0; ch < nDevChInCount[nDev]; ch++)
                     {

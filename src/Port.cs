@@ -597,7 +597,7 @@ namespace XConsole
 
         public void Upload(string strFile)
         {
-            int index = strFile.LastIndexOf('\\');
+            int index = strFile.LastIndexOfAny(new char[] { '\\', '/' });
             if (index >= 0)
             {
                 this.strPackedDataFile = strFile;
