@@ -1,6 +1,6 @@
 // Stand-in for the DSP device that the program controls over TCP. It is not part of the product:
-// a plain TCP server that speaks the frames Port reads and WndFrame writes (see COMMON.md, "Wire
-// protocol") and keeps the state a device would hold, so the program can be run and tested here.
+// a plain TCP server that speaks the frames Port reads and WndFrame writes (see stubs/README.md)
+// and keeps the state a device would hold, so the program can be run and tested here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +15,8 @@ namespace DeviceStub
     /// <summary>
     /// The parameters of one channel, module by module with one value per element, as the
     /// program's Dat.Init lays them out (inputs and outputs differ). The stand-in keeps its own
-    /// copy of that layout and its own number coding, and uses only constants of the program.
+    /// copy of that layout and its own number coding, and uses only constants of the program (a Sys
+    /// or Dat instance opens a dialog form, which would tie the device to a display).
     /// </summary>
     public class Channel
     {
