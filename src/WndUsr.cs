@@ -1562,9 +1562,9 @@ namespace XConsole
 		{
 			string strModS = datInfo.GetModFromTitle(strTitleSelected);
 			int nModS = doc.ModIdx(strModS);
-			// A module index of 0 or below is ignored, and so are channel names in Int_NCH0, which
+			// An unknown module (index -1) is ignored, and so are channel names in Int_NCH0, which
 			// are text.
-			if (nModS > 0 && strTitleSelected != "Int_NCH0" && !ModLocked(strModS,nIOSelected,nAuxSelected))
+			if (nModS >= 0 && strTitleSelected != "Int_NCH0" && !ModLocked(strModS,nIOSelected,nAuxSelected))
 			{
 				// The size of nDat picks the entry in Int_DataScale, so 1 reads entry 0 and 3
 				// reads entry 2. The sign of nDat then sets the direction.
