@@ -355,8 +355,9 @@ namespace XConsole
 								parent.modCtl[i].BorderStyle = BorderStyle.None;
 							}
 						}
+						// Its border is set when the button is released: a new border remakes
+						// the window, which would drop the mouse capture of the drag.
 						bSelect = true;
-						BorderStyle = BorderStyle.Fixed3D;
 					}
 					if (e.X >= ClientSize.Width - nGrip && e.Y >= ClientSize.Height - nGrip)
 					{
@@ -445,6 +446,10 @@ namespace XConsole
 		{
 			if (doc.bSetup)
 			{
+				if (bSelect)
+				{
+					BorderStyle = BorderStyle.Fixed3D;
+				}
 				if (bSize)
 				{
 					bSize = false;
@@ -887,7 +892,7 @@ namespace XConsole
 			Pen penGrid = new Pen(Color.FromArgb(80, colorTextOff));
 			Pen penMajor = new Pen(Color.FromArgb(140, colorTextOff));
 
-			Rectangle plot = new Rectangle(rect.X + 30, rect.Y + 6, rect.Width - 38, rect.Height - Font.Height - 10);
+			Rectangle plot = new Rectangle(rect.X + 30, rect.Y + 6, rect.Width - 30 - 16, rect.Height - Font.Height - 10);
 			if (plot.Width < 10 || plot.Height < 10)
 			{
 				return;
