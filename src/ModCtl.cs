@@ -231,6 +231,8 @@ namespace XConsole
 			{
 				if (bTextClicked)
 				{
+					// The focus comes back before the box hides, so that it stays on this label.
+					Focus();
 					bTextModified = true;
 					bTextClicked = false;
 					textBox.Visible = false;
@@ -238,7 +240,6 @@ namespace XConsole
 					parent.TextUpdate();
 					bTextModified = false;
 					parent.parent.WndDatUpdateAll();
-					Focus();
 				}
 				else
 				{
@@ -309,14 +310,10 @@ namespace XConsole
 
 		private void OnTextKeyDown(object sender, KeyEventArgs e)
 		{
-			// The window's KeyPreview commits the highlighted label first; this catches an Enter
-			// that it did not.
+			// The window's KeyPreview has committed the edit by KeyEnter; the box only keeps the
+			// key from going further.
 			if (e.KeyCode == Keys.Return)
 			{
-				if (bTextClicked)
-				{
-					KeyEnter();
-				}
 				e.Handled = true;
 				e.SuppressKeyPress = true;
 			}
