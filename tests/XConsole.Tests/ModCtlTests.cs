@@ -25,11 +25,6 @@ namespace XConsole.Tests
         /// </summary>
         ModCtl[] Load(bool bSetup, params string[] strCtl)
         {
-            // The program reads its files from Application.StartupPath, the test host's folder here.
-            foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "XStartup.*"))
-                File.Copy(f, Application.StartupPath + "\\" + Path.GetFileName(f), true);
-            if (!File.Exists(Application.StartupPath + "\\language.xml"))
-                File.WriteAllText(Application.StartupPath + "\\language.xml", "<Root><language>en</language><InCountMax>2</InCountMax><OutCountMax>4</OutCountMax></Root>");
             frame = new WndFrame();
             frame.IsMdiContainer = true;
             doc = new Doc(frame, sys);
