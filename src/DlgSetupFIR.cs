@@ -91,7 +91,6 @@ namespace XConsole
             // 
             // buttonOK
             // 
-            this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.buttonOK.Location = new System.Drawing.Point(16, 156);
             this.buttonOK.Name = "buttonOK";
             this.buttonOK.Size = new System.Drawing.Size(100, 30);
@@ -135,8 +134,9 @@ namespace XConsole
         }
 
         /// <summary>
-        /// A pair is shown when the device has its first output. Its taps are those of that
-        /// output, as the device keeps both outputs of a pair alike.
+        /// A pair is shown when the device has its first output, and the dialog closes up over
+        /// the pairs it lacks. A pair's taps are those of its first output, as the device keeps
+        /// both outputs of a pair alike.
         /// </summary>
         private void OnLoad(object sender, System.EventArgs e)
         {
@@ -149,12 +149,19 @@ namespace XConsole
                     textBoxTaps[i].Visible = false;
                 }
             }
+            int nShrink = (textBoxTaps[1].Top - textBoxTaps[0].Top) * (4 - Math.Min(4, (doc.nDevChOutCount[nDev] + 1) / 2));
+            groupBoxTaps.Height -= nShrink;
+            buttonOK.Top -= nShrink;
+            buttonCancel.Top -= nShrink;
+            ClientSize = new Size(ClientSize.Width, ClientSize.Height - nShrink);
         }
 
         /// <summary>
         /// Taps over Sys.nFIRTapsMax keep the dialog open with the stored value shown again, and
         /// nothing is written or sent. Otherwise every shown pair is written to both outputs and
         /// sent as "%TP0" with the pair as index, the frame the device and Port's reader use.
+        /// The OK button has no DialogResult of its own: it is set here only when the taps are
+        /// taken, as resetting it to None in a click handler still closes the dialog under mono.
         /// </summary>
         private void OnOK(object sender, System.EventArgs e)
         {
@@ -170,7 +177,6 @@ namespace XConsole
             }
             if (!bValid)
             {
-                DialogResult = DialogResult.None;
                 return;
             }
             // Doc keeps its frame to itself and the caller passes none, so the frame is found
@@ -187,6 +193,7 @@ namespace XConsole
                 doc.DatSet("Int_XTP0", nDev, 1, i * 2 + 1, 0, nTaps, false, false);
                 if (frame != null) frame.Send(true, Sys.strPortFIRTaps, nDev, -1, -1, i, -1, nTaps);
             }
+            DialogResult = DialogResult.OK;
         }
 
         private void OnKeyDown(object sender, System.Windows.Forms.KeyEventArgs e)

@@ -231,7 +231,7 @@ namespace XConsole
 
         /// <summary>
         /// Fills every row from doc; rows beyond the device's input count are hidden (the caller
-        /// applies only the rows the device has). The gain items are the steps of MIC0 in the
+        /// applies only the rows the device has) and the dialog closes up over them. The gain items are the steps of MIC0 in the
         /// text DatGetStr gives them.
         /// </summary>
         private void OnLoad(object sender, System.EventArgs e)
@@ -256,6 +256,11 @@ namespace XConsole
                     comboBoxGain[i].Visible = false;
                 }
             }
+            int nShrink = (comboBoxType2.Top - comboBoxType1.Top) * (8 - Math.Min(8, doc.nDevChInCount[nDev]));
+            groupBoxMic.Height -= nShrink;
+            buttonOK.Top -= nShrink;
+            buttonCancel.Top -= nShrink;
+            ClientSize = new Size(ClientSize.Width, ClientSize.Height - nShrink);
         }
 
         /// <summary>
