@@ -12,24 +12,26 @@ namespace XConsole.Tests
     [Collection("Forms")]
     public class DialogTests
     {
-        Sys sys = new Sys();
-        WndFrame frame;
+        static Sys sys = new Sys();
+        static Doc docShared;
 
         /// <summary>
-        /// A document with the shipped module table; the program reads its files from
+        /// A document with the shipped module table, built once as it takes seconds; each test
+        /// sets the values it relies on. The program reads its files from
         /// Application.StartupPath, the test host's folder here.
         /// </summary>
-        Doc NewDoc()
+        static Doc NewDoc()
         {
-            foreach (string f in Directory.GetFiles(System.AppDomain.CurrentDomain.BaseDirectory, "XStartup.*"))
-                File.Copy(f, Application.StartupPath + "\\" + Path.GetFileName(f), true);
-            if (!File.Exists(Application.StartupPath + "\\language.xml"))
-                File.WriteAllText(Application.StartupPath + "\\language.xml", "<Root><language>en</language><InCountMax>2</InCountMax><OutCountMax>4</OutCountMax></Root>");
-            frame = new WndFrame();
-            frame.IsMdiContainer = true;
-            Doc doc = new Doc(frame, sys);
-            Assert.True(doc.XmlModulesOpen());
-            return doc;
+            if (docShared == null)
+            {
+                foreach (string f in Directory.GetFiles(System.AppDomain.CurrentDomain.BaseDirectory, "XStartup.*"))
+                    File.Copy(f, Application.StartupPath + "\\" + Path.GetFileName(f), true);
+                if (!File.Exists(Application.StartupPath + "\\language.xml"))
+                    File.WriteAllText(Application.StartupPath + "\\language.xml", "<Root><language>en</language><InCountMax>2</InCountMax><OutCountMax>4</OutCountMax></Root>");
+                docShared = new Doc(new WndFrame(), sys);
+                Assert.True(docShared.XmlModulesOpen());
+            }
+            return docShared;
         }
 
         static T Find<T>(Form dlg, string strName) where T : Control
@@ -62,7 +64,9 @@ namespace XConsole.Tests
         [Fact]
         public void ChangeChannelCancelKeepsTheChannel()
         {
-            DlgSetupCh dlg = new DlgSetupCh(NewDoc(), 0, 0, 1);
+            Doc doc = NewDoc();
+            doc.nDevChInCount[0] = 2;
+            DlgSetupCh dlg = new DlgSetupCh(doc, 0, 0, 1);
             dlg.Show();
             Find<ComboBox>(dlg, "comboBoxCh").SelectedIndex = 0;
             Press(dlg, "buttonCancel");
@@ -94,6 +98,7 @@ namespace XConsole.Tests
         public void GraphOptionsCancelLeavesTheConfig()
         {
             Doc doc = NewDoc();
+            doc.config.SetParamInt(Config.strGraphPlotMax, 18);
             DlgSetupSysWnd dlg = new DlgSetupSysWnd(null, doc, sys, 0);
             dlg.Show();
             Find<NumericUpDown>(dlg, "numericUpDownMax").Value = 40;
@@ -157,6 +162,8 @@ namespace XConsole.Tests
         public void FirTapsOverTheMaximumLeaveTheDataAndTheDialogOpen()
         {
             Doc doc = NewDoc();
+            doc.nDevChOutCount[0] = 4;
+            doc.DatSet("Int_XTP0", 0, 1, 0, 0, 100, false, false);
             doc.DatSet("Int_XTP0", 0, 1, 2, 0, 256, false, false);
             DlgSetupFIR dlg = new DlgSetupFIR(doc, sys, 0);
             dlg.Show();
@@ -165,7 +172,7 @@ namespace XConsole.Tests
             Press(dlg, "buttonOK");
             Assert.NotEqual(DialogResult.OK, dlg.DialogResult);
             Assert.Equal("256", Find<TextBox>(dlg, "textBoxTaps2").Text);
-            Assert.Equal(0, doc.DatGet("Int_XTP0", 0, 1, 0, 0));
+            Assert.Equal(100, doc.DatGet("Int_XTP0", 0, 1, 0, 0));
             Assert.Equal(256, doc.DatGet("Int_XTP0", 0, 1, 2, 0));
             dlg.Close();
         }
@@ -175,6 +182,7 @@ namespace XConsole.Tests
         {
             Doc doc = NewDoc();
             doc.nDevChInCount[0] = 2;
+            doc.bDevMicEnable[0, 0] = false;
             doc.bDevMicEnable[0, 1] = true;
             doc.bDevMicPhantom[0, 1] = true;
             doc.DatSet("Int_MIC0", 0, 0, 1, 0, 3, false, false);
@@ -189,7 +197,7 @@ namespace XConsole.Tests
             Assert.Equal("30dB", dlg.comboBoxGain2.Text);
             Assert.True(dlg.comboBoxGain2.Visible);
             Assert.False(dlg.comboBoxType3.Visible);
-            Assert.False(dlg.checkBoxPhantom8.Visible);
+            Assert.False(dlg.comboBoxGain8.Visible);
             dlg.Close();
         }
 
@@ -197,19 +205,20 @@ namespace XConsole.Tests
         public void WindowSetupIsFilledFromTheWindow()
         {
             Doc doc = NewDoc();
-            doc.bSetup = true;
+            int n = doc.nWndCount;
             doc.WndNew();
-            doc.wnd[0].SetParamStr("Str_Name", "Channel");
-            doc.wnd[0].SetParamStr("Str_ID", "WndCh");
-            doc.wnd[0].SetParamRaw("Rect_Window", "40,50,320,240");
-            WndUsr wnd = new WndUsr(frame, doc, sys, 0);
+            doc.wnd[n].SetParamStr("Str_Name", "Channel");
+            doc.wnd[n].SetParamStr("Str_ID", "WndCh");
+            doc.wnd[n].SetParamRaw("Rect_Window", "40,50,320,240");
+            WndFrame frame = new WndFrame();
+            frame.IsMdiContainer = true;
+            WndUsr wnd = new WndUsr(frame, doc, sys, n);
             DlgSetupUsrWnd dlg = new DlgSetupUsrWnd(wnd, doc, sys);
             dlg.Show();
             Assert.Equal("Channel", dlg.textBoxName.Text);
             Assert.Equal("WndCh", dlg.textBoxID.Text);
             Assert.Equal("40,50,320,240", dlg.textBoxWnd.Text);
             dlg.Close();
-            wnd.Close();
         }
     }
 }
