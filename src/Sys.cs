@@ -323,7 +323,7 @@ namespace XConsole
         public string[] strXmlFolderModule = new string[] {strRoot, strModule};
 
         public ColorDialog dlgColor = new ColorDialog();
-        public int[] colorCustom = new int[20];
+        public int[] colorCustom = new int[16];
 
         public int[] nGEQFreq = new int[nGEQBandMax] 
 		{ 
