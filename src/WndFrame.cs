@@ -417,7 +417,6 @@ namespace XConsole
 			// 
 			// WndFrame
 			// 
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(1016, 734);
 			this.IsMdiContainer = true;
 			this.Menu = this.mainMenu;
@@ -697,6 +696,10 @@ namespace XConsole
 		/// </summary>
 		private void WndRenew()
 		{
+			if (bWndCloseAll || IsDisposed)
+			{
+				return;
+			}
 			for (int i = 0; i < doc.nWndCount; i++)
 			{
 				if (wndUsr[i] == null || wndUsr[i].IsDisposed)
