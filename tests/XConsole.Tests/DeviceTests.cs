@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
 using DeviceStub;
 using Xunit;
 
@@ -19,6 +18,7 @@ namespace XConsole.Tests
         private Sys sys;
         private Doc doc;
         private Port port;
+        private WndFrame frame;
         private DeviceServer device;
         private System.Windows.Forms.Timer closer;
         private string strDir;
@@ -26,28 +26,20 @@ namespace XConsole.Tests
         public void Dispose()
         {
             if (closer != null) closer.Dispose();
-            if (port != null) port.Dispose();
+            if (frame != null) Start.Stop(frame);
             if (device != null) device.Stop();
             if (strDir != null) Directory.Delete(strDir, true);
         }
 
         /// <summary>
-        /// Doc as the program builds it, with the module table the program ships (the program
-        /// reads it from its own folder, which under the test host is not the test folder), and a
-        /// timer that closes any message box, so that no test waits on one.
+        /// The program as it starts, and a timer that closes any message box, so that no test
+        /// waits on one.
         /// </summary>
         private void MakeDoc()
         {
+            frame = Start.Frame();
             sys = new Sys();
-            sys.isConnect = true;
-            doc = new Doc(new WndFrame(), sys);
-            XmlDocument xmod = new XmlDocument();
-            xmod.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "XStartup.xmod"));
-            foreach (XmlNode node in xmod.SelectNodes("Root/Module"))
-            {
-                doc.ModNew();
-                foreach (XmlNode param in node.ChildNodes) doc.mod[doc.nModCount - 1].strParam.Add(param.Name + ":" + param.InnerText);
-            }
+            doc = frame.doc;
             closer = new System.Windows.Forms.Timer();
             closer.Interval = 100;
             closer.Tick += delegate
@@ -73,7 +65,7 @@ namespace XConsole.Tests
             setup(device);
             device.Start();
             MakeDoc();
-            port = new Port(new WndFrame(), doc, sys, 0);
+            port = frame.port[0];
             port.OpenPort(IPAddress.Loopback.GetAddressBytes(), device.nPort);
             Assert.True(Pump(() => port.bConnect, 5000));
         }
@@ -234,7 +226,6 @@ namespace XConsole.Tests
             nFile[0x7ffff] = (byte)'A';
             File.WriteAllBytes(strDir + "/fw.bin", nFile);
             port.Upgrade(strDir + "/fw.bin");
-            Send(true, "%RS0", -1, -1, -1, 0x5f);
             Assert.True(Pump(() => !port.bUpgrade, 20000));
             Assert.Equal(0x2a, device.nUpgradeDevID);
             Assert.Equal(128, device.nUpgradeBlocks);

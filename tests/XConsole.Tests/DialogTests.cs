@@ -13,25 +13,16 @@ namespace XConsole.Tests
     public class DialogTests
     {
         static Sys sys = new Sys();
-        static Doc docShared;
+        static WndFrame frameShared;
 
         /// <summary>
-        /// A document with the shipped module table, built once as it takes seconds; each test
-        /// sets the values it relies on. The program reads its files from
-        /// Application.StartupPath, the test host's folder here.
+        /// The document of the program as it starts, built once as it takes seconds; each test
+        /// sets the values it relies on.
         /// </summary>
         static Doc NewDoc()
         {
-            if (docShared == null)
-            {
-                foreach (string f in Directory.GetFiles(System.AppDomain.CurrentDomain.BaseDirectory, "XStartup.*"))
-                    File.Copy(f, Application.StartupPath + "\\" + Path.GetFileName(f), true);
-                if (!File.Exists(Application.StartupPath + "\\language.xml"))
-                    File.WriteAllText(Application.StartupPath + "\\language.xml", "<Root><language>en</language><InCountMax>2</InCountMax><OutCountMax>4</OutCountMax></Root>");
-                docShared = new Doc(new WndFrame(), sys);
-                Assert.True(docShared.XmlModulesOpen());
-            }
-            return docShared;
+            if (frameShared == null) frameShared = Start.Frame();
+            return frameShared.doc;
         }
 
         static T Find<T>(Form dlg, string strName) where T : Control
@@ -210,9 +201,7 @@ namespace XConsole.Tests
             doc.wnd[n].SetParamStr("Str_Name", "Channel");
             doc.wnd[n].SetParamStr("Str_ID", "WndCh");
             doc.wnd[n].SetParamRaw("Rect_Window", "40,50,320,240");
-            WndFrame frame = new WndFrame();
-            frame.IsMdiContainer = true;
-            WndUsr wnd = new WndUsr(frame, doc, sys, n);
+            WndUsr wnd = new WndUsr(frameShared, doc, sys, n);
             DlgSetupUsrWnd dlg = new DlgSetupUsrWnd(wnd, doc, sys);
             dlg.Show();
             Assert.Equal("Channel", dlg.textBoxName.Text);

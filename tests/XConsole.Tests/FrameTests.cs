@@ -12,88 +12,15 @@ using XConsole;
 namespace XConsole.Tests
 {
     /// <summary>
-    /// WndFrame as Program.Main starts it, in the test output folder beside the shipped
-    /// XStartup files. Modal dialogs are answered by a timer, so no test waits on one.
+    /// WndFrame as Program.Main starts it, beside the shipped XStartup files.
     /// </summary>
     [Collection("Forms")]
     public class FrameTests
     {
-        private Sys sys = new Sys();
-
-        /// <summary>
-        /// Message n in the current language (MessageList is internal to the program).
-        /// </summary>
-        private string Msg(int n)
-        {
-            Type type = typeof(Sys).Assembly.GetType("XConsole.MessageList");
-            return (string)type.GetMethod("Get_Message").Invoke(Activator.CreateInstance(type), new object[] { n, sys.Is_ch() });
-        }
-
-        /// <summary>
-        /// Answers every modal form: message boxes are recorded and cancelled unless bMsgOK,
-        /// other forms go to the given handler (or are cancelled).
-        /// </summary>
-        private class Answers : IDisposable
-        {
-            public List<string> strMsg = new List<string>();
-            public bool bMsgOK = false;
-            public Action<Form> onForm = null;
-            private System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-
-            public Answers()
-            {
-                timer.Interval = 50;
-                timer.Tick += delegate
-                {
-                    foreach (Form form in new List<Form>(EnumForms()))
-                    {
-                        if (!form.Modal || !form.Visible) continue;
-                        if (form is DlgMsgBox)
-                        {
-                            foreach (Control c in form.Controls) if (c is Label) strMsg.Add(c.Text);
-                            form.DialogResult = bMsgOK ? DialogResult.OK : DialogResult.Cancel;
-                        }
-                        else if (onForm != null) onForm(form);
-                        else form.DialogResult = DialogResult.Cancel;
-                    }
-                };
-                timer.Start();
-            }
-
-            private IEnumerable<Form> EnumForms()
-            {
-                foreach (Form form in Application.OpenForms) yield return form;
-            }
-
-            public void Dispose()
-            {
-                timer.Stop();
-                timer.Dispose();
-            }
-        }
-
-        private static WndFrame Start()
-        {
-            WndFrame frame = new WndFrame();
-            frame.Show();
-            Application.DoEvents();
-            return frame;
-        }
-
-        private static void Pump(Func<bool> bDone)
-        {
-            DateTime end = DateTime.Now.AddSeconds(20);
-            while (!bDone() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-        }
-
         private void Click(WndFrame frame, int nMenu, int nItem)
         {
-            MenuItem item = Find(frame.Menu.MenuItems, Msg(nMenu));
-            Find(item.MenuItems, Msg(nItem)).PerformClick();
+            MenuItem item = Find(frame.Menu.MenuItems, Start.Msg(nMenu));
+            Find(item.MenuItems, Start.Msg(nItem)).PerformClick();
             Application.DoEvents();
         }
 
@@ -103,19 +30,12 @@ namespace XConsole.Tests
             throw new Exception("no menu item " + strText);
         }
 
-        private static void Stop(WndFrame frame)
-        {
-            frame.Dispose();
-            Application.DoEvents();
-        }
-
-        // Needs XStartup.xcad with a %WndDev window.
         [Fact]
         public void StartsOfflineWithTheDeviceWindow()
         {
             using (new Answers())
             {
-                WndFrame frame = Start();
+                WndFrame frame = Start.Frame();
                 int i = frame.doc.WndIdx("Str_ID", "%WndDev");
                 Assert.True(i >= 0);
                 Assert.True(frame.wndUsr[i].Visible);
@@ -123,17 +43,16 @@ namespace XConsole.Tests
                 for (int j = 0; j < frame.doc.nWndCount; j++) Assert.NotNull(frame.wndUsr[j]);
                 Assert.All(frame.port, p => Assert.False(p.bConnect));
                 Assert.False(frame.doc.bPortConnect);
-                Stop(frame);
+                Start.Stop(frame);
             }
         }
 
-        // Needs XStartup.xcad with a %WndDev window.
         [Fact]
         public void CadDesignModeRebuildsTheWindowsSizable()
         {
             using (new Answers())
             {
-                WndFrame frame = Start();
+                WndFrame frame = Start.Frame();
                 int i = frame.doc.WndIdx("Str_ID", "%WndDev");
                 WndUsr before = frame.wndUsr[i];
                 Click(frame, 21, 23);
@@ -141,7 +60,7 @@ namespace XConsole.Tests
                 Assert.NotSame(before, frame.wndUsr[i]);
                 Assert.True(frame.wndUsr[i].Visible);
                 Assert.Equal(FormBorderStyle.Sizable, frame.wndUsr[i].FormBorderStyle);
-                Stop(frame);
+                Start.Stop(frame);
             }
         }
 
@@ -150,7 +69,7 @@ namespace XConsole.Tests
         {
             using (new Answers())
             {
-                WndFrame frame = Start();
+                WndFrame frame = Start.Frame();
                 Click(frame, 21, 23);
                 int n = frame.doc.nWndCount;
                 Click(frame, 24, 29);
@@ -169,7 +88,7 @@ namespace XConsole.Tests
                 Assert.Equal("Label", ctl.strType);
                 Assert.Equal("Pasted", ctl.GetParamStr("Str_Name"));
                 Assert.Equal("Fader", frame.doc.ctl[frame.doc.wnd[n + 1].nChildCtlID[1]].strType);
-                Stop(frame);
+                Start.Stop(frame);
             }
         }
 
@@ -178,7 +97,7 @@ namespace XConsole.Tests
         {
             using (Answers answers = new Answers())
             {
-                WndFrame frame = Start();
+                WndFrame frame = Start.Frame();
                 frame.doc.strDevMasterPassword = "abcd";
                 string strEntry = "abce";
                 answers.onForm = delegate(Form form)
@@ -188,11 +107,11 @@ namespace XConsole.Tests
                 };
                 Click(frame, 0, 1);
                 Assert.Equal(0, frame.doc.nSecurityLevel);
-                Assert.Contains(Msg(43), answers.strMsg);
+                Assert.Contains(Start.Msg(43), answers.strMsg);
                 strEntry = "abcd";
                 Click(frame, 0, 1);
                 Assert.Equal(Sys.nSecurityMaster, frame.doc.nSecurityLevel);
-                Stop(frame);
+                Start.Stop(frame);
             }
         }
 
@@ -201,13 +120,12 @@ namespace XConsole.Tests
         {
             using (Answers answers = new Answers())
             {
-                WndFrame frame = Start();
-                answers.strMsg.Clear();
+                WndFrame frame = Start.Frame();
                 string strCad = Application.StartupPath + "\\XStartup.xcad";
                 DateTime time = File.GetLastWriteTime(strCad);
                 frame.Close();
                 Application.DoEvents();
-                Assert.Equal(new List<string> { Msg(45) }, answers.strMsg);
+                Assert.Equal(new List<string> { Start.Msg(45) }, answers.strMsg);
                 Assert.Equal(time, File.GetLastWriteTime(strCad));
                 Assert.True(frame.IsDisposed);
             }
@@ -241,7 +159,7 @@ namespace XConsole.Tests
             thread.IsBackground = true;
             thread.Start();
             frame.port[0].OpenPort(new byte[] { 127, 0, 0, 1 }, ((IPEndPoint)listener.LocalEndpoint).Port);
-            Pump(() => frame.port[0].bConnect && !frame.port[0].bCommError);
+            Start.Pump(() => frame.port[0].bConnect && !frame.port[0].bCommError);
             Assert.True(frame.port[0].bConnect);
             return listener;
         }
@@ -251,7 +169,7 @@ namespace XConsole.Tests
         {
             using (new Answers())
             {
-                WndFrame frame = Start();
+                WndFrame frame = Start.Frame();
                 TcpListener listener = Echo(frame, new MemoryStream());
                 Doc doc = frame.doc;
                 frame.Send(true, "LVL0", 0, 1, 2, 0, -1, 77);
@@ -259,13 +177,13 @@ namespace XConsole.Tests
                 frame.SendAdd("EQF0", 0, 1, 3, -1, 1234);
                 frame.SendAdd("MUT0", 0, 1, 0, -1, 1);
                 frame.Send(0, true);
-                Pump(() => doc.DatGet("Int_LVL0", 0, 1, 2, 0) == 77 && doc.DatGet("Int_EQF0", 0, 0, 1, 3) == 1234
+                Start.Pump(() => doc.DatGet("Int_LVL0", 0, 1, 2, 0) == 77 && doc.DatGet("Int_EQF0", 0, 0, 1, 3) == 1234
                     && doc.DatGet("Int_MUT0", 0, 0, 1, 0) == 1);
                 Assert.Equal(77, doc.DatGet("Int_LVL0", 0, 1, 2, 0));
                 Assert.Equal(1234, doc.DatGet("Int_EQF0", 0, 0, 1, 3));
                 Assert.Equal(1, doc.DatGet("Int_MUT0", 0, 0, 1, 0));
                 listener.Stop();
-                Stop(frame);
+                Start.Stop(frame);
             }
         }
 
@@ -274,12 +192,12 @@ namespace XConsole.Tests
         {
             using (new Answers())
             {
-                WndFrame frame = Start();
+                WndFrame frame = Start.Frame();
                 MemoryStream rx = new MemoryStream();
                 TcpListener listener = Echo(frame, rx);
                 Doc doc = frame.doc;
                 frame.SendAll(0, true);
-                Pump(() => doc.strStatus[0] == "Down Sync OK");
+                Start.Pump(() => doc.strStatus[0] == "Down Sync OK");
                 Assert.Equal("Down Sync OK", doc.strStatus[0]);
                 string str;
                 lock (rx) str = new string(Array.ConvertAll(rx.ToArray(), b => (char)b));
@@ -287,7 +205,7 @@ namespace XConsole.Tests
                 int nLevels = str.Split(new string[] { "\u0003LVL0" }, StringSplitOptions.None).Length - 1;
                 Assert.Equal(doc.nDevChInCount[0] + doc.nDevChOutCount[0], nLevels);
                 listener.Stop();
-                Stop(frame);
+                Start.Stop(frame);
             }
         }
     }

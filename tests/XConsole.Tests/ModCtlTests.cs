@@ -25,11 +25,11 @@ namespace XConsole.Tests
         /// </summary>
         ModCtl[] Load(bool bSetup, params string[] strCtl)
         {
-            frame = new WndFrame();
-            frame.IsMdiContainer = true;
-            doc = new Doc(frame, sys);
+            frame = Start.Frame();
+            doc = frame.doc;
+            frame.WndCloseAll();
+            doc.nWndCount = 0;
             doc.bSetup = bSetup;
-            Assert.True(doc.XmlModulesOpen());
             doc.WndNew();
             for (int i = 0; i < strCtl.Length; i++)
             {
@@ -64,7 +64,7 @@ namespace XConsole.Tests
 
         public void Dispose()
         {
-            if (frame != null) frame.Dispose();
+            if (frame != null) Start.Stop(frame);
         }
 
         [Fact]

@@ -13,22 +13,13 @@ namespace XConsole.Tests
     public class StartupDataTests
     {
         /// <summary>
-        /// The readers take Application.StartupPath + "\\name", which under the test host is the
-        /// host's folder, so the shipped files are put there first (rewritten only when they
-        /// differ, as other tests read them too).
+        /// The document as the start builds it from the shipped files.
         /// </summary>
         private Doc OpenDoc()
         {
-            foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "XStartup.*"))
-            {
-                string strTarget = Application.StartupPath + "\\" + Path.GetFileName(f);
-                if (!File.Exists(strTarget) || File.ReadAllText(strTarget) != File.ReadAllText(f)) File.Copy(f, strTarget, true);
-            }
-            if (!File.Exists(Application.StartupPath + "\\language.xml"))
-                File.WriteAllText(Application.StartupPath + "\\language.xml", "<Root><language>en</language><InCountMax>2</InCountMax><OutCountMax>4</OutCountMax></Root>");
-            Doc doc = new Doc(null, new Sys());
-            Assert.True(doc.XmlModulesOpen());
-            return doc;
+            WndFrame frame = Start.Frame();
+            Start.Stop(frame);
+            return frame.doc;
         }
 
         [Fact]
