@@ -462,6 +462,12 @@ namespace XConsole
 			{
 				BtnRelease();
 			}
+			// WndUsr only stores the fader's steps: at the release every window shows the value,
+			// on this channel's other controls and on its linked channels.
+			if (e.Button == MouseButtons.Left && StrType() == "Fader")
+			{
+				parent.parent.WndDatUpdateAll();
+			}
 			if (nShuttlePressed != 0)
 			{
 				nShuttlePressed = 0;

@@ -82,6 +82,20 @@ namespace XConsole.Tests
         }
 
         [Fact]
+        public void FaderReleaseShowsGainOnTheLinkedChannel()
+        {
+            // The shipped config links the gain of inputs 1 and 2 of device 1.
+            ModCtl[] ctl = Load(false, "Fader LVL0", "Label LVL0");
+            doc.ctl[1].SetParamInt("Int_TargetCh", 1);
+            wnd.ModCtlLoad();
+            wnd.Show();
+            Mouse(ctl[0], "OnMouseDown", MouseButtons.Left, 0, 12);
+            Mouse(ctl[0], "OnMouseUp", MouseButtons.Left, 0, 12);
+            Assert.Equal(0, doc.DatGet("Int_LVL0", 0, 0, 1, 0));
+            Assert.Equal("-60.0dB", ctl[1].strName);
+        }
+
+        [Fact]
         public void ButtonTogglesMute()
         {
             ModCtl button = Load(false, "Button MUT0")[0];
