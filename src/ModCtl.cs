@@ -683,7 +683,17 @@ namespace XConsole
 					g.DrawLine(pen, nPos, rectKnob.Top + 2, nPos, rectKnob.Bottom - 3);
 				}
 			}
-			g.DrawString(str, Font, new SolidBrush(colorTextOff), rectText, format);
+			// The value stays on one line, clear of the 3D borders: a text wider than the strip takes a
+			// smaller font.
+			Font font = Font;
+			float fWidth = g.MeasureString(str, font).Width;
+			int nWidth = rectText.Width - 6;
+			if (fWidth > nWidth && nWidth > 0)
+			{
+				font = new Font(Font.FontFamily, System.Math.Max(5f, Font.Size * nWidth / fWidth));
+			}
+			format.FormatFlags = StringFormatFlags.NoWrap;
+			g.DrawString(str, font, new SolidBrush(colorTextOff), rectText, format);
 		}
 
 		private void PaintShuttle(Graphics g, StringFormat format)
