@@ -172,13 +172,16 @@ namespace XConsole
 
 		/// <summary>
 		/// Buttons and faders with a module also take their state from the document here, since
-		/// WndUsr only calls SetDat for controls without a name.
+		/// WndUsr only calls SetDat for controls without a name. A button that opens a window or
+		/// runs a process does not set its module (the module only decides where it is shown),
+		/// so its state stays WndUsr's.
 		/// </summary>
 		public void SetText(string str)
 		{
 			strName = str;
 			string strType = StrType();
-			if (strType == "Button" || strType == "Fader")
+			if (strType == "Fader" || (strType == "Button" && doc.ctl[nCtlID].GetParamStr("Str_Process") == "" &&
+				doc.ctl[nCtlID].GetParamStr("Str_ChildID") == ""))
 			{
 				string strMod = doc.ctl[nCtlID].GetParamStr("Str_Module");
 				if (strMod != "")

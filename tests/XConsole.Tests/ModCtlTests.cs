@@ -108,6 +108,18 @@ namespace XConsole.Tests
         }
 
         [Fact]
+        public void GeqResetButtonIsNotLitByTheGeqBypass()
+        {
+            ModCtl button = Load(false, "Button EQb1")[0];
+            doc.ctl[0].SetParamStr("Str_Process", "%P_GEQRESET");
+            doc.ctl[0].SetParamStr("Str_Name", "GEQ Reset");
+            doc.DatSet("Int_EQb1", 0, 0, 0, 0, 1);
+            wnd.ModCtlLoad();
+            wnd.ModCtlDatUpdate();
+            Assert.Equal(0, button.nDat);
+        }
+
+        [Fact]
         public void LabelCommitsTypedName()
         {
             ModCtl label = Load(false, "Label NCH0")[0];
