@@ -707,6 +707,8 @@ namespace XConsole
 				strStep = new string[] { "vvv", "vv", "v", "^", "^^", "^^^" };
 			}
 			int[] nSteps = { -3, -2, -1, 1, 2, 3 };
+			// Arrows keep to one line in a narrow zone.
+			format.FormatFlags = StringFormatFlags.NoWrap;
 			for (int i = 0; i < nSteps.Length; i++)
 			{
 				Rectangle rect = ShuttleRect(nSteps[i]);
