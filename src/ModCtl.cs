@@ -172,13 +172,16 @@ namespace XConsole
 
 		/// <summary>
 		/// Buttons and faders with a module also take their state from the document here, since
-		/// WndUsr only calls SetDat for controls without a name.
+		/// WndUsr only calls SetDat for controls without a name. A button that opens a window or
+		/// runs a process does not set its module (the module only decides where it is shown),
+		/// so its state stays WndUsr's.
 		/// </summary>
 		public void SetText(string str)
 		{
 			strName = str;
 			string strType = StrType();
-			if (strType == "Button" || strType == "Fader")
+			if (strType == "Fader" || (strType == "Button" && doc.ctl[nCtlID].GetParamStr("Str_Process") == "" &&
+				doc.ctl[nCtlID].GetParamStr("Str_ChildID") == ""))
 			{
 				string strMod = doc.ctl[nCtlID].GetParamStr("Str_Module");
 				if (strMod != "")
@@ -462,6 +465,12 @@ namespace XConsole
 			{
 				BtnRelease();
 			}
+			// WndUsr only stores the fader's steps: at the release every window shows the value,
+			// on this channel's other controls and on its linked channels.
+			if (e.Button == MouseButtons.Left && StrType() == "Fader")
+			{
+				parent.parent.WndDatUpdateAll();
+			}
 			if (nShuttlePressed != 0)
 			{
 				nShuttlePressed = 0;
@@ -677,7 +686,17 @@ namespace XConsole
 					g.DrawLine(pen, nPos, rectKnob.Top + 2, nPos, rectKnob.Bottom - 3);
 				}
 			}
-			g.DrawString(str, Font, new SolidBrush(colorTextOff), rectText, format);
+			// The value stays on one line, clear of the 3D borders: a text wider than the strip takes a
+			// smaller font.
+			Font font = Font;
+			float fWidth = g.MeasureString(str, font).Width;
+			int nWidth = rectText.Width - 6;
+			if (fWidth > nWidth && nWidth > 0)
+			{
+				font = new Font(Font.FontFamily, System.Math.Max(5f, Font.Size * nWidth / fWidth));
+			}
+			format.FormatFlags = StringFormatFlags.NoWrap;
+			g.DrawString(str, font, new SolidBrush(colorTextOff), rectText, format);
 		}
 
 		private void PaintShuttle(Graphics g, StringFormat format)
@@ -688,6 +707,8 @@ namespace XConsole
 				strStep = new string[] { "vvv", "vv", "v", "^", "^^", "^^^" };
 			}
 			int[] nSteps = { -3, -2, -1, 1, 2, 3 };
+			// Arrows keep to one line in a narrow zone.
+			format.FormatFlags = StringFormatFlags.NoWrap;
 			for (int i = 0; i < nSteps.Length; i++)
 			{
 				Rectangle rect = ShuttleRect(nSteps[i]);
