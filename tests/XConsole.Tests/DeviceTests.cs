@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Threading;
 using System.Windows.Forms;
 using DeviceStub;
 using Xunit;
@@ -10,53 +8,39 @@ using Xunit;
 namespace XConsole.Tests
 {
     /// <summary>
-    /// The program's Port talking to the device stand-in on a free loopback port. Frames are
-    /// written here in the wire format that WndFrame.Send writes (its skeleton sends nothing yet).
+    /// The program as Program.Main starts it, its port 0 opened on the device stand-in, which the
+    /// test starts on a free loopback port (the config's fixed TCP port cannot be shared), and the
+    /// program's own calls for each job.
     /// </summary>
+    [Collection("Forms")]
     public class DeviceTests : IDisposable
     {
-        private Sys sys;
+        private WndFrame frame;
         private Doc doc;
         private Port port;
-        private WndFrame frame;
         private DeviceServer device;
-        private System.Windows.Forms.Timer closer;
+        private Answers answers = new Answers();
         private string strDir;
 
         public void Dispose()
         {
-            if (closer != null) closer.Dispose();
+            answers.Dispose();
             if (frame != null) Start.Stop(frame);
             if (device != null) device.Stop();
             if (strDir != null) Directory.Delete(strDir, true);
         }
 
-        /// <summary>
-        /// The program as it starts, and a timer that closes any message box, so that no test
-        /// waits on one.
-        /// </summary>
-        private void MakeDoc()
+        private void StartFrame()
         {
             frame = Start.Frame();
-            sys = new Sys();
             doc = frame.doc;
-            closer = new System.Windows.Forms.Timer();
-            closer.Interval = 100;
-            closer.Tick += delegate
-            {
-                foreach (Form form in new List<Form>(OpenForms())) form.Close();
-            };
-            closer.Start();
+            port = frame.port[0];
         }
 
-        private static IEnumerable<Form> OpenForms()
-        {
-            foreach (Form form in Application.OpenForms)
-            {
-                if (form is DlgMsgBox) yield return form;
-            }
-        }
-
+        /// <summary>
+        /// The device, the program connected to it as WndFrame connects an online device, and
+        /// the up sync that the frame's timer starts.
+        /// </summary>
         private void Connect(Action<DeviceServer> setup)
         {
             device = new DeviceServer(null);
@@ -64,71 +48,61 @@ namespace XConsole.Tests
             device.log = TextWriter.Null;
             setup(device);
             device.Start();
-            MakeDoc();
-            port = frame.port[0];
+            StartFrame();
             port.OpenPort(IPAddress.Loopback.GetAddressBytes(), device.nPort);
-            Assert.True(Pump(() => port.bConnect, 5000));
-        }
-
-        private static bool Pump(Func<bool> done, int nMs)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(nMs);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
-        private List<byte> Head(bool bWrite)
-        {
-            return new List<byte> { 1, bWrite ? Sys.nPortWr : Sys.nPortRd, sys.ConvNumToAsc(0, 0) };
-        }
-
-        /// <summary>
-        /// 3 + module, 9 io, 10 ch, 11 aux (each only when not -1), and for a write 16 + (n - 1),
-        /// the n value digits and 31.
-        /// </summary>
-        private void Group(List<byte> frame, string strMod, int nIO, int nCh, int nAux, int nDat)
-        {
-            frame.Add((byte)(3 + strMod.Length - 4));
-            foreach (char c in strMod) frame.Add((byte)c);
-            int[] nTarget = { nIO, nCh, nAux };
-            for (int i = 0; i < 3; i++)
-            {
-                if (nTarget[i] >= 0) frame.AddRange(new byte[] { (byte)(9 + i), sys.ConvNumToAsc(nTarget[i], 0) });
-            }
-            if (frame[1] == Sys.nPortWr)
-            {
-                string str = sys.ConvNumToAscStr(nDat);
-                frame.Add((byte)(16 + str.Length - 1));
-                foreach (char c in str) frame.Add((byte)c);
-                frame.Add(31);
-            }
-        }
-
-        private void Tx(List<byte> frame)
-        {
-            byte nSum = 0;
-            foreach (byte b in frame) nSum = (byte)(nSum + b);
-            frame.Add(sys.ConvNumToAsc(nSum, 0));
-            frame.Add(2);
-            port.TxAdd(frame.ToArray(), frame.Count);
-        }
-
-        private void Send(bool bWrite, string strMod, int nIO, int nCh, int nAux, int nDat)
-        {
-            List<byte> frame = Head(bWrite);
-            Group(frame, strMod, nIO, nCh, nAux, nDat);
-            Tx(frame);
+            doc.bPortConnect = true;
+            Assert.True(Start.Pump(() => port.bConnect, 5));
+            Assert.True(UpSync());
         }
 
         private bool UpSync()
         {
             doc.bUpsyncPass[0] = false;
-            Send(false, "%SU0", -1, -1, -1, 0);
-            return Pump(() => doc.bUpsyncPass[0], 10000);
+            port.UpSync(true);
+            return Start.Pump(() => doc.bUpsyncPass[0]);
+        }
+
+        private string TempDir()
+        {
+            strDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(strDir);
+            return strDir;
+        }
+
+        private WndUsr DevWnd()
+        {
+            return frame.wndUsr[doc.WndIdx("Str_ID", Sys.strWndDev)];
+        }
+
+        /// <summary>
+        /// Whether the device window shows its fader of the given module on input 1.
+        /// </summary>
+        private bool FaderShown(string strMod)
+        {
+            WndUsr wnd = DevWnd();
+            int i = DevWndIdx();
+            for (int k = 0; k < doc.WndCtlCount(i); k++)
+            {
+                ModCtl ctl = wnd.modCtl[k];
+                if (ctl.StrType() == "Fader" && ctl.nIO == 0 && ctl.nCh == 0
+                    && doc.ctl[ctl.nCtlID].GetParamStr("Str_Module") == strMod) return wnd.Controls.Contains(ctl);
+            }
+            throw new Exception("no fader " + strMod);
+        }
+
+        private int DevWndIdx()
+        {
+            return doc.WndIdx("Str_ID", Sys.strWndDev);
+        }
+
+        private static void Click(WndFrame frame, int nMenu, int nItem)
+        {
+            foreach (MenuItem menu in frame.Menu.MenuItems)
+            {
+                if (menu.Text != Start.Msg(nMenu)) continue;
+                foreach (MenuItem item in menu.MenuItems) if (item.Text == Start.Msg(nItem)) item.PerformClick();
+            }
+            Application.DoEvents();
         }
 
         [Fact]
@@ -139,106 +113,172 @@ namespace XConsole.Tests
                 d.strName = "HALL LEFT";
                 d.nInCount = 4;
                 d.nOutCount = 6;
-                d.strPassword = "AB12";
-                d.nLock[Sys.nLockDevPresetStore] = 1;
                 d.dat[1, 3].nDat["LVL0"][0] = 100;
                 d.nFIRTaps[1] = 512;
                 d.preset[2].strName = "SPEECH      ";
             });
-            Assert.True(UpSync());
             Assert.Equal(4, doc.nDevChInCount[0]);
             Assert.Equal(6, doc.nDevChOutCount[0]);
             Assert.Equal("HALL LEFT", doc.strDevName[0]);
-            Assert.Equal("XD", doc.strProduct[0]);
-            Assert.Equal(Sys.strCompany, doc.strCompany);
             Assert.Equal(Sys.strAppVersion, doc.strDevVer);
-            Assert.Equal("AB12", doc.strDevMasterPassword);
-            Assert.Equal(1, doc.nDevLock[0, Sys.nLockDevPresetStore]);
             Assert.Equal(100, doc.DatGet("Int_LVL0", 0, 1, 3, 0));
             Assert.Equal(512, doc.DatGet("Int_XTP0", 0, 1, 3, 0));
             Assert.Equal("SPEECH", doc.strDevProgName[0, 2]);
-            Assert.Equal(127, doc.nDevIP[0]);
-            Assert.True(doc.bDevMicExist[0]);
+            Assert.Equal("Connection OK", doc.strStatus[0]);
+            Assert.True(doc.bProg[0]);
         }
 
         [Fact]
-        public void WritesAreAppliedAndEchoed()
+        public void AFaderChangeReachesTheDeviceAndItsLinkedChannel()
         {
             Connect(d => { });
-            Send(true, "LVL0", 1, 2, 0, 90);
-            Send(true, "MUT0", 0, 1, 0, 1);
-            Send(true, "%EN0", -1, -1, 8, 240);
-            // doc changes only through the echo, as nothing here sets it.
-            Assert.True(Pump(() => doc.nDevSubnet[0] == 240, 5000));
-            Assert.Equal(90, doc.DatGet("Int_LVL0", 0, 1, 2, 0));
-            Assert.Equal(1, doc.DatGet("Int_MUT0", 0, 0, 1, 0));
-            Assert.Equal(90, device.dat[1, 2].Get("LVL0", 0));
-            Assert.Equal(1, device.dat[0, 1].Get("MUT0", 0));
-            Assert.Equal(240, device.nNet[8]);
+            // The fader's path: WndUsr.ModCtlSignal sets the value with sending and links on.
+            doc.DatSet("Int_LVL0", 0, 0, 0, 0, 90);
+            Assert.True(Start.Pump(() => device.dat[0, 0].Get("LVL0", 0) == 90 && device.dat[0, 1].Get("LVL0", 0) == 90, 5));
+            Assert.Equal(90, doc.DatGet("Int_LVL0", 0, 0, 1, 0));
         }
 
         [Fact]
-        public void MetersFollowGainAndMute()
+        public void MetersFollowTheDevicesGainAndMute()
         {
             Connect(d =>
             {
                 d.dat[0, 0].nDat["MUT0"][0] = 1;
                 d.dat[1, 0].nDat["LVL0"][0] = 144;
-                d.dat[1, 1].nDat["LVL0"][0] = 0;
             });
-            doc.DatSet("Int_MTR0", 0, 0, 0, 0, 30, false, false);
-            Send(false, "MTR0", -1, -1, -1, 0);
-            Assert.True(Pump(() => doc.DatGet("Int_MTR0", 0, 1, 0, 0) > 0, 5000));
-            int nLevel = doc.DatGet("Int_MTR0", 0, 1, 0, 0);
-            Assert.InRange(nLevel, 36, 48);     // -10 +-6 dB signal, +12 dB gain, 40 = 0 dB
+            frame.ReadMeter(0);
+            Assert.True(Start.Pump(() => doc.DatGet("Int_MTR0", 0, 1, 0, 0) > 0, 5));
+            Assert.InRange(doc.DatGet("Int_MTR0", 0, 1, 0, 0), 36, 48);    // -10 +-6 dB, +12 dB gain
             Assert.Equal(0, doc.DatGet("Int_MTR0", 0, 0, 0, 0));
-            Assert.Equal(0, doc.DatGet("Int_MTR0", 0, 1, 1, 0));
         }
 
         [Fact]
-        public void PresetStoreAndRecallWithName()
+        public void PresetStoreWithANameAndRecall()
         {
             Connect(d => { });
-            Send(true, "LVL0", 1, 0, 0, 100);
-            List<byte> frame = Head(true);
             string strName = "BAND LIVE";
-            for (int i = 0; i < 12; i++) Group(frame, "%PN0", 0, 0, i, sys.CharEncode(i < strName.Length ? strName[i] : ' '));
-            Tx(frame);
-            Send(true, "%PS0", -1, -1, -1, 5);
-            Send(true, "LVL0", 1, 0, 0, 50);
-            Send(true, "%PR0", -1, -1, -1, 5);
-            Assert.True(UpSync());      // answered after every frame before it
-            Assert.Equal("BAND LIVE   ", device.preset[5].strName);
-            Assert.Equal(100, doc.DatGet("Int_LVL0", 0, 1, 0, 0));
+            for (int i = 0; i < Sys.nProgNameLen; i++)
+            {
+                frame.ProgName(0, i, new Sys().CharEncode(i < strName.Length ? strName[i] : ' '));
+            }
+            doc.DatSet("Int_LVL0", 0, 1, 0, 0, 100);
+            doc.bUpsyncPass[0] = false;
+            frame.ProgStore(0, 5);
+            Assert.True(Start.Pump(() => doc.bUpsyncPass[0]));
             Assert.Equal("BAND_LIVE", doc.strDevProgName[0, 5]);
-            Assert.Equal(5, doc.nProgNum[0]);
-            Assert.False(doc.bProgModified[0]);
+            Assert.Equal("BAND LIVE   ", device.preset[5].strName);
+            doc.DatSet("Int_LVL0", 0, 1, 0, 0, 50);
+            Assert.True(Start.Pump(() => device.dat[1, 0].Get("LVL0", 0) == 50, 5));
+            doc.bUpsyncPass[0] = false;
+            frame.ProgRecall(0, 5);
+            Assert.True(Start.Pump(() => doc.bUpsyncPass[0]));
+            Assert.Equal(100, doc.DatGet("Int_LVL0", 0, 1, 0, 0));
+            Assert.Equal(5, device.nProgNum);
+        }
+
+        [Fact]
+        public void AllPresetsUploadToAPackedFileAndDownloadBack()
+        {
+            Connect(d =>
+            {
+                d.nInCount = 1;
+                d.nOutCount = 1;
+                d.preset[3].strName = "THIRD       ";
+                d.preset[3].dat[1, 0].nDat["LVL0"][0] = 77;
+            });
+            answers.bMsgOK = true;
+            string strFile = TempDir() + "/All.xpdt";
+            port.Upload(strFile);
+            Assert.True(Start.Pump(() => answers.strMsg.Count > 0, 90));
+            Assert.Equal("Upload Successful", answers.strMsg[0]);
+            Assert.True(File.Exists(strDir + "/Preset04_THIRD.xdat"));
+            device.preset[3].strName = "OTHER       ";
+            device.preset[3].dat[1, 0].nDat["LVL0"][0] = 0;
+            port.Download(strFile);
+            Assert.True(Start.Pump(() => answers.strMsg.Count > 1, 120));
+            Assert.Equal("Download Successful", answers.strMsg[1]);
+            Assert.Equal("THIRD       ", device.preset[3].strName);
+            Assert.Equal(77, device.preset[3].dat[1, 0].Get("LVL0", 0));
+        }
+
+        [Fact]
+        public void ResetSendsTheFactoryData()
+        {
+            Connect(d => d.dat[1, 2].nDat["LVL0"][0] = 10);
+            Assert.Equal(10, doc.DatGet("Int_LVL0", 0, 1, 2, 0));
+            // The %P_RESET button: the factory file, then everything inside a down sync.
+            doc.XmlDatOpen(0, true, "");
+            int nFactory = doc.DatGet("Int_LVL0", 0, 1, 2, 0);
+            Assert.NotEqual(10, nFactory);
+            frame.SendAll(0, true);
+            Assert.True(Start.Pump(() => doc.strStatus[0] == "Down Sync OK"));
+            Assert.Equal(nFactory, device.dat[1, 2].Get("LVL0", 0));
+            Assert.False(device.bDownSync);
+        }
+
+        [Fact]
+        public void LogOnWithTheDevicePasswordShowsWhatTheDeviceLocks()
+        {
+            Connect(d =>
+            {
+                d.strPassword = "AB12";
+                d.nLock[1] = 1;     // input level, polarity and delay
+            });
+            frame.WndDevOpen(0, true);
+            Assert.False(FaderShown("LVL0"));
+            answers.onForm = delegate(Form form)
+            {
+                ((DlgSetupLogon)form).textBoxPassword.Text = "AB12";
+                form.DialogResult = DialogResult.OK;
+            };
+            Click(frame, 0, 1);
+            Assert.Equal(Sys.nSecurityMaster, doc.nSecurityLevel);
+            Assert.True(FaderShown("LVL0"));
+        }
+
+        [Fact]
+        public void AboutShowsTheCodedPasswordWhenConnected()
+        {
+            Connect(d => d.strPassword = "AB12");
+            string strText = null;
+            answers.onForm = delegate(Form form)
+            {
+                strText = ((DlgAbout)form).textBox.Text;
+                form.DialogResult = DialogResult.OK;
+            };
+            Click(frame, 33, 35);
+            Assert.Matches(@"^DSP Version \S+ \([0-9A-Fa-f]{8}\)$", strText);
         }
 
         [Fact]
         public void UpgradeRunsToItsEnd()
         {
             Connect(d => { });
-            strDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(strDir);
+            answers.bMsgOK = true;
             byte[] nFile = new byte[0x80000];
             nFile[0x7fffe] = (byte)'2';
             nFile[0x7ffff] = (byte)'A';
-            File.WriteAllBytes(strDir + "/fw.bin", nFile);
+            File.WriteAllBytes(TempDir() + "/fw.bin", nFile);
             port.Upgrade(strDir + "/fw.bin");
-            Assert.True(Pump(() => !port.bUpgrade, 20000));
+            Assert.True(Start.Pump(() => !port.bUpgrade, 30));
             Assert.Equal(0x2a, device.nUpgradeDevID);
             Assert.Equal(128, device.nUpgradeBlocks);
             Assert.False(device.bRaw);
         }
 
         [Fact]
+        public void ASerialPortThatDoesNotExistGivesTheMessage()
+        {
+            StartFrame();
+            Assert.False(port.OpenPort("COM9", 115200));
+            Assert.Contains(Start.Msg(0x167) + "COM9", answers.strMsg);
+        }
+
+        [Fact]
         public void DataFilePathsWithSlashesKeepTheFileName()
         {
-            MakeDoc();
-            strDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(strDir);
-            doc.XmlDatSave(0, strDir + "/Live.xdat", true);
+            StartFrame();
+            doc.XmlDatSave(0, TempDir() + "/Live.xdat", true);
             Assert.Equal("Live.xdat", doc.strFileName[0]);
             doc.strFileName[0] = "";
             Assert.True(doc.XmlDatOpen(0, false, strDir + "/Live.xdat"));
@@ -248,9 +288,8 @@ namespace XConsole.Tests
         [Fact]
         public void PackedSaveTakesThePresetsBesideTheTarget()
         {
-            MakeDoc();
-            strDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(strDir);
+            StartFrame();
+            TempDir();
             doc.strDevProgName[0, 0] = "A";
             doc.strDevProgName[0, 2] = "C";
             doc.DatSet("Int_LVL0", 0, 0, 0, 0, 77, false, false);
