@@ -786,6 +786,12 @@ namespace XConsole
             {
                 if (!this.portSocket.Connected)
                 {
+                    if (this.bConnect)
+                    {
+                        this.bCommError = true;
+                        this.bUpSyncRequired = true;
+                        this.WndStatus("Connection Error");
+                    }
                     this.bConnect = false;
                     if (this.nTimerSocketRetry < (nTicksPerSec * 2))
                     {
