@@ -164,7 +164,6 @@ namespace XConsole
 			// 
 			// WndUsr
 			// 
-			AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.AutoSize = true;
 			this.BackColor = System.Drawing.Color.LightGray;
 			ClientSize = new System.Drawing.Size(294, 275);
