@@ -606,7 +606,7 @@ namespace XConsole
 				bool bOn = nDat != 0 || bBtnPressed;
 				sys.FillGradientRectangle(g, rect, ControlPaint.Light(bOn ? colorOn : colorOff), bOn ? colorOn : colorOff,
 					bOn ? Border3DStyle.Sunken : Border3DStyle.Raised);
-				g.DrawString(str, Font, new SolidBrush(bOn ? colorTextOn : colorTextOff), rect, format);
+				g.DrawString(str, FitFont(g, str, rect.Width), new SolidBrush(bOn ? colorTextOn : colorTextOff), rect, format);
 			}
 			else if (strType == "Fader")
 			{
@@ -623,7 +623,7 @@ namespace XConsole
 			else if (strType == "Label")
 			{
 				sys.FillRectangle(g, rect, bHighlight ? colorOn : colorOff, Border3DStyle.Flat);
-				g.DrawString(str, Font, new SolidBrush(bHighlight ? colorTextOn : colorTextOff), rect, format);
+				g.DrawString(str, FitFont(g, str, rect.Width), new SolidBrush(bHighlight ? colorTextOn : colorTextOff), rect, format);
 			}
 			else if (strType == "Graph")
 			{
@@ -686,17 +686,23 @@ namespace XConsole
 					g.DrawLine(pen, nPos, rectKnob.Top + 2, nPos, rectKnob.Bottom - 3);
 				}
 			}
-			// The value stays on one line, clear of the 3D borders: a text wider than the strip takes a
-			// smaller font.
-			Font font = Font;
-			float fWidth = g.MeasureString(str, font).Width;
-			int nWidth = rectText.Width - 6;
+			// The value stays on one line, clear of the 3D borders.
+			format.FormatFlags = StringFormatFlags.NoWrap;
+			g.DrawString(str, FitFont(g, str, rectText.Width), new SolidBrush(colorTextOff), rectText, format);
+		}
+
+		/// <summary>
+		/// A text wider than the room, less the 3D borders, takes a smaller font.
+		/// </summary>
+		private Font FitFont(Graphics g, string str, int nRoom)
+		{
+			float fWidth = g.MeasureString(str, Font).Width;
+			int nWidth = nRoom - 6;
 			if (fWidth > nWidth && nWidth > 0)
 			{
-				font = new Font(Font.FontFamily, System.Math.Max(5f, Font.Size * nWidth / fWidth));
+				return new Font(Font.FontFamily, System.Math.Max(5f, Font.Size * nWidth / fWidth));
 			}
-			format.FormatFlags = StringFormatFlags.NoWrap;
-			g.DrawString(str, font, new SolidBrush(colorTextOff), rectText, format);
+			return Font;
 		}
 
 		private void PaintShuttle(Graphics g, StringFormat format)
