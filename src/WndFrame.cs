@@ -668,6 +668,22 @@ namespace XConsole
 			wndUsr[i].Show();
 			wndUsr[i].BringToFront();
 			wndUsr[i].ModCtlDatUpdate();
+			WndTitle(i);
+		}
+
+		/// <summary>
+		/// WndUsr makes its title as it paints. Under mono an MDI child's caption is drawn again
+		/// only when its frame changes, so a changed title is shown by a resize to the same size.
+		/// </summary>
+		private void WndTitle(int i)
+		{
+			string str = wndUsr[i].Text;
+			wndUsr[i].Refresh();
+			if (wndUsr[i].Text != str)
+			{
+				wndUsr[i].Width += 1;
+				wndUsr[i].Width -= 1;
+			}
 		}
 
 		/// <summary>
@@ -789,6 +805,7 @@ namespace XConsole
 				if (WndShown(i))
 				{
 					wndUsr[i].ModCtlDatUpdate();
+					WndTitle(i);
 				}
 			}
 		}
