@@ -828,6 +828,12 @@ namespace XConsole
 				if (wndUsr[i] != null && !wndUsr[i].IsDisposed)
 				{
 					wndUsr[i].Block(nDev, bOn);
+					// What the device reported (channel counts, microphones, locks) decides which
+					// controls its windows show.
+					if (!bOn && wndUsr[i].nDev == nDev && WndShown(i))
+					{
+						wndUsr[i].ModCtlLoad();
+					}
 				}
 			}
 		}
