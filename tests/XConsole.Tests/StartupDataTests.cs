@@ -23,6 +23,28 @@ namespace XConsole.Tests
         }
 
         [Fact]
+        public void DamagedConfigGivesTheErrorBoxAndTheProgramStillStarts()
+        {
+            string strFile = Application.StartupPath + "\\XStartup.xcfg";
+            string strText = File.ReadAllText(strFile);
+            try
+            {
+                File.WriteAllText(strFile, strText.Substring(0, strText.Length / 2));
+                using (Answers answers = new Answers())
+                {
+                    WndFrame frame = Start.Frame();
+                    Assert.Contains("Configuration File Error", answers.strMsg);
+                    Assert.True(frame.wndUsr[frame.doc.WndIdx("Str_ID", "%WndDev")].Visible);
+                    Start.Stop(frame);
+                }
+            }
+            finally
+            {
+                File.WriteAllText(strFile, strText);
+            }
+        }
+
+        [Fact]
         public void ConfigGivesLoopbackDevicesOfflineOverEthernet()
         {
             Doc doc = OpenDoc();
