@@ -132,6 +132,77 @@ namespace XConsole.Tests
         }
 
         /// <summary>
+        /// Doc's windows, controls and config entries as text, to compare a layout after a restart.
+        /// </summary>
+        private static string Layout(Doc doc)
+        {
+            string str = "";
+            for (int i = 0; i < doc.nWndCount; i++)
+                for (int j = 0; j < doc.wnd[i].strParam.Count; j++) str += doc.wnd[i].GetParamRaw(j) + ";";
+            for (int i = 0; i < doc.CtlCount(); i++)
+            {
+                str += doc.ctl[i].strType + ":";
+                for (int j = 0; j < doc.ctl[i].strParam.Count; j++) str += doc.ctl[i].GetParamRaw(j) + ";";
+            }
+            for (int j = 0; j < doc.config.strParam.Count; j++) str += doc.config.GetParamRaw(j) + ";";
+            return str;
+        }
+
+        [Fact]
+        public void ClosingWithYesWritesStartupFilesThatTheNextStartReadsTheSame()
+        {
+            string[] strFile = { Application.StartupPath + "\\XStartup.xcad", Application.StartupPath + "\\XStartup.xcfg" };
+            foreach (string str in strFile) File.Copy(str, str + ".bak", true);
+            try
+            {
+                using (Answers answers = new Answers())
+                {
+                    answers.bMsgOK = true;
+                    WndFrame frame = Start.Frame();
+                    frame.doc.config.SetParamInt(Config.strDelayTemp, 31);
+                    Click(frame, 21, 23);
+                    Click(frame, 24, 29);
+                    string strLayout = Layout(frame.doc);
+                    DateTime time = File.GetLastWriteTime(strFile[0]);
+                    frame.Close();
+                    Application.DoEvents();
+                    foreach (Port port in frame.port) port.Dispose();
+                    Assert.True(File.GetLastWriteTime(strFile[0]) > time);
+                    // Read back as the start reads them, before any window is shown.
+                    frame = new WndFrame();
+                    Assert.Equal(31, frame.doc.config.GetParamInt(Config.strDelayTemp));
+                    Assert.Equal(strLayout, Layout(frame.doc));
+                    Start.Stop(frame);
+                }
+            }
+            finally
+            {
+                foreach (string str in strFile)
+                {
+                    File.Copy(str + ".bak", str, true);
+                    File.Delete(str + ".bak");
+                }
+            }
+        }
+
+        [Fact]
+        public void LanguageChineseAsksForARestartAndTheNextStartIsChinese()
+        {
+            using (Answers answers = new Answers())
+            {
+                WndFrame frame = Start.Frame();
+                Click(frame, 36, 38);
+                Assert.Equal(new List<string> { Start.Msg(49) }, answers.strMsg);
+                Start.Stop(frame);
+                frame = new WndFrame();
+                Assert.True(new Sys().Is_ch());
+                Assert.Equal(Start.Msg(0), frame.Menu.MenuItems[0].Text);
+                Start.Stop(frame);
+                Start.Stop(Start.Frame());
+            }
+        }
+
+        /// <summary>
         /// A loopback device that echoes every byte, as the device acknowledges a write by
         /// echoing it. Port 0 of the frame is connected to it.
         /// </summary>
