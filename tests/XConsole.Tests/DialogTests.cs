@@ -209,5 +209,24 @@ namespace XConsole.Tests
             Assert.Equal("40,50,320,240", dlg.textBoxWnd.Text);
             dlg.Close();
         }
+
+        [Fact]
+        public void DeviceSetupNumbersOverTheirRangeGiveTheirMessagesAndNoOK()
+        {
+            Doc doc = NewDoc();
+            doc.config.SetParamInt(Config.strCommType, 0);
+            using (Answers answers = new Answers())
+            {
+                DlgSetupDevice dlg = new DlgSetupDevice(doc, sys, 0);
+                dlg.Show();
+                dlg.textBoxIP1.Text = "300";
+                dlg.textBoxNetworkID.Text = "70000";
+                Press(dlg, "buttonOK");
+                Assert.Equal(new System.Collections.Generic.List<string> { Start.Msg(343), Start.Msg(344) }, answers.strMsg);
+                Assert.NotEqual(DialogResult.OK, dlg.DialogResult);
+                dlg.Close();
+            }
+            doc.config.SetParamInt(Config.strCommType, 1);
+        }
     }
 }
