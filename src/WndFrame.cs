@@ -750,11 +750,21 @@ namespace XConsole
 		}
 
 		/// <summary>
-		/// Called by a window as it closes. The window is disposed after this returns, so it is
-		/// made anew afterwards.
+		/// Called by a window as it closes. The buttons that open it go back up. The window is
+		/// disposed after this returns, so it is made anew afterwards.
 		/// </summary>
 		public void WndClosed(string strID)
 		{
+			for (int j = 0; j < doc.nWndCount; j++)
+			{
+				for (int k = 0; WndShown(j) && k < doc.WndCtlCount(j); k++)
+				{
+					if (wndUsr[j].modCtl[k] != null && doc.ctl[doc.wnd[j].nChildCtlID[k]].GetParamStr("Str_ChildID") == strID)
+					{
+						wndUsr[j].modCtl[k].SetDat(0);
+					}
+				}
+			}
 			if (IsHandleCreated)
 			{
 				BeginInvoke(new MethodInvoker(WndRenew));

@@ -92,6 +92,33 @@ namespace XConsole.Tests
             }
         }
 
+        /// <summary>
+        /// The first button of the device window that opens the window strID.
+        /// </summary>
+        private static ModCtl Opener(WndFrame frame, string strID)
+        {
+            int i = frame.doc.WndIdx("Str_ID", "%WndDev");
+            int k = frame.doc.wnd[i].nChildCtlID.FindIndex(n => frame.doc.ctl[n].GetParamStr("Str_ChildID") == strID);
+            return frame.wndUsr[i].modCtl[k];
+        }
+
+        [Fact]
+        public void AWindowClosedByItselfLeavesItsOpenerUpForTheNextPress()
+        {
+            using (new Answers())
+            {
+                WndFrame frame = Start.Frame();
+                ModCtl opener = Opener(frame, "WndGain");
+                int j = frame.doc.WndIdx("Str_ID", "WndGain");
+                opener.KeyEnter();
+                frame.wndUsr[j].Close();
+                Assert.Equal(0, opener.nDat);
+                opener.KeyEnter();
+                Assert.True(frame.wndUsr[j].Visible);
+                Start.Stop(frame);
+            }
+        }
+
         [Fact]
         public void LogOnWithTheDevicePasswordGivesMasterAndAWrongOneTheMessage()
         {
