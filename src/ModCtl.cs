@@ -959,13 +959,13 @@ namespace XConsole
 			}
 			g.DrawRectangle(penMajor, plot);
 
-			// Curves for the chosen channels that the device has on this side.
+			// Curves for the graph's own channel and the chosen ones that the device has on this side.
 			int nChCount = nIO == 0 ? doc.nDevChInCount[nDev] : doc.nDevChOutCount[nDev];
 			g.SetClip(plot);
 			g.SmoothingMode = SmoothingMode.AntiAlias;
 			for (int ch = 0; ch < Sys.nChMax && ch < nChCount; ch++)
 			{
-				if (!doc.bGraphPlotCh[ch])
+				if (!doc.bGraphPlotCh[ch] && ch != nCh)
 				{
 					continue;
 				}

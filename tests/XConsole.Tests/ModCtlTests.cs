@@ -220,6 +220,21 @@ namespace XConsole.Tests
         }
 
         [Fact]
+        public void GraphDrawsItsOwnChannelWithNoChannelTicked()
+        {
+            ModCtl graph = Load(false, "Graph")[0];
+            doc.ctl[0].SetParamRect("Rect_Window", new Rectangle(0, 0, 300, 160));
+            wnd.ModCtlLoad();
+            Bitmap bmp = new Bitmap(300, 160);
+            graph.DrawToBitmap(bmp, new Rectangle(0, 0, 300, 160));
+            int nColor = doc.config.GetParamColor("Color_GraphMag1").ToArgb();
+            int nCurve = 0;
+            for (int x = 0; x < 300; x++)
+                for (int y = 0; y < 160; y++) if (bmp.GetPixel(x, y).ToArgb() == nColor) nCurve++;
+            Assert.True(nCurve > 100);
+        }
+
+        [Fact]
         public void SetupDragMovesAndCornerResizes()
         {
             ModCtl ctl = Load(true, "Button")[0];
