@@ -333,11 +333,10 @@ namespace XConsole
 		/// </summary>
 		public void ModCtlPaste()
 		{
-			IDataObject data = Clipboard.GetDataObject();
-			ArrayList str = (ArrayList) data.GetData("DSP");
-
 			try
 			{
+				IDataObject data = Clipboard.GetDataObject();
+				ArrayList str = (ArrayList) data.GetData("DSP");
 				if (ModCtlNew((string)str[0]))
 				{
 					// The new control is the last one in the document.

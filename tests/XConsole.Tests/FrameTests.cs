@@ -120,6 +120,24 @@ namespace XConsole.Tests
         }
 
         [Fact]
+        public void PasteControlWithAnEmptyClipboardGivesTheErrorAndTheWindowStays()
+        {
+            using (Answers answers = new Answers())
+            {
+                WndFrame frame = Start.Frame();
+                Click(frame, 21, 23);
+                WndUsr wnd = frame.wndUsr[frame.doc.WndIdx("Str_ID", "%WndDev")];
+                int n = frame.doc.CtlCount();
+                Clipboard.Clear();
+                wnd.menuItem[9].PerformClick();
+                Assert.Equal(new List<string> { "Clipboard Paste Error" }, answers.strMsg);
+                Assert.Equal(n, frame.doc.CtlCount());
+                Assert.True(wnd.Visible);
+                Start.Stop(frame);
+            }
+        }
+
+        [Fact]
         public void LogOnWithTheDevicePasswordGivesMasterAndAWrongOneTheMessage()
         {
             using (Answers answers = new Answers())
