@@ -2221,7 +2221,8 @@ namespace XConsole
 					doc.wnd[nWndID].SetParamInt("Int_TargetCh", dlg.comboBoxCh.SelectedIndex - 1);
 					doc.wnd[nWndID].SetParamInt("Int_TargetAux", dlg.comboBoxAux.SelectedIndex - 1);
 					doc.wnd[nWndID].SetParamRect("Rect_Window", dlg.textBoxWnd.Text);
-					// The window shows the new colours and name now, and the next setup starts from them.
+					// The window shows the new place, colours and name now, and the next setup starts from them.
+					Location = doc.wnd[nWndID].GetParamRect("Rect_Window").Location - new Size(nBorder, nTopHeight+nBorder);
 					colorTop = dlg.buttonTop.BackColor;
 					colorBottom = dlg.buttonBottom.BackColor;
 					Invalidate(true);

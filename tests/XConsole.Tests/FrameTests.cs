@@ -138,6 +138,28 @@ namespace XConsole.Tests
         }
 
         [Fact]
+        public void WindowSetupMovesTheWindowToTheTypedRectangleAndKeepsIt()
+        {
+            using (Answers answers = new Answers())
+            {
+                WndFrame frame = Start.Frame();
+                Click(frame, 21, 23);
+                int i = frame.doc.WndIdx("Str_ID", "%WndDev");
+                answers.onForm = delegate(Form form)
+                {
+                    ((DlgSetupUsrWnd)form).textBoxWnd.Text = "300,150,601,655";
+                    form.DialogResult = DialogResult.OK;
+                };
+                frame.wndUsr[i].menuItem[0].PerformClick();
+                int nBorder = SystemInformation.FrameBorderSize.Width;
+                Assert.Equal(new Point(300 - nBorder, 150 - SystemInformation.CaptionHeight - nBorder), frame.wndUsr[i].Location);
+                frame.WndCloseAll();
+                Assert.Equal(new Point(300, 150), frame.doc.wnd[i].GetParamRect("Rect_Window").Location);
+                Start.Stop(frame);
+            }
+        }
+
+        [Fact]
         public void LogOnWithTheDevicePasswordGivesMasterAndAWrongOneTheMessage()
         {
             using (Answers answers = new Answers())
