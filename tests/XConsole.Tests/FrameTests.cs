@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -115,6 +116,24 @@ namespace XConsole.Tests
                 Assert.Equal(0, opener.nDat);
                 opener.KeyEnter();
                 Assert.True(frame.wndUsr[j].Visible);
+                Start.Stop(frame);
+            }
+        }
+
+        [Fact]
+        public void ArrowKeysFromABandwidthReachItsBypassAndSpaceTogglesIt()
+        {
+            using (new Answers())
+            {
+                WndFrame frame = Start.Frame();
+                Opener(frame, "WndCh").KeyEnter();
+                WndUsr wnd = frame.wndUsr[frame.doc.WndIdx("Str_ID", "WndCh")];
+                wnd.ModCtlTabShow(Array.FindIndex(wnd.modCtl, c => c != null && c.nFocusID == 25));
+                foreach (Keys key in new Keys[] { Keys.Down, Keys.Right, Keys.Space })
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wnd, new object[] { new KeyEventArgs(key) });
+                ModCtl bypass = Array.Find(wnd.modCtl, c => c != null && c.nFocusID == 34);
+                Assert.Equal("Int_EQb0", new DatInfo().GetTitleFromMod(frame.doc.ctl[bypass.nCtlID].GetParamStr("Str_Module")));
+                Assert.Equal(1, frame.doc.DatGet("Int_EQb0", bypass.nDev, bypass.nIO, bypass.nCh, bypass.nAux));
                 Start.Stop(frame);
             }
         }
