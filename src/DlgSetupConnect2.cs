@@ -238,6 +238,7 @@ namespace XConsole {
                     comNet [i, j].KeyDown += new KeyEventHandler (comNet_KeyDown);
                     comNet [i, j].KeyPress += new KeyPressEventHandler (comNet_KeyPress);
                     comNet [i, j].KeyUp += new KeyEventHandler (comNet_KeyUp);
+                    comNet [i, j].SelectedIndexChanged += delegate (object o, EventArgs ev) { comNet_KeyUp (o, null); };
                 }
             }
             // Overrides the designer Top. It lands 5 px under the last row: 417 + 22 + 5 = 444.
@@ -277,7 +278,8 @@ namespace XConsole {
         }
 
         /// <summary>
-        /// Rereads all four octets of the row on every key release so nIP tracks the typed text.
+        /// Rereads all four octets of the row on every key release and every pick from the list,
+        /// so nIP tracks the shown text.
         /// </summary>
         private void comNet_KeyUp (object sender, KeyEventArgs e) {
             int iIndex = (int) ((ComboBox) sender).Tag;

@@ -179,6 +179,39 @@ namespace XConsole.Tests
         }
 
         [Fact]
+        public void ConnectionDialogTakesAnOctetPickedFromItsList()
+        {
+            using (Answers answers = new Answers())
+            {
+                WndFrame frame = Start.Frame();
+                frame.doc.config.SetParamInt(Config.strCommOnline, 1, 0);
+                answers.onForm = delegate(Form form)
+                {
+                    List<ComboBox> octets = new List<ComboBox>();
+                    Collect(form, octets);
+                    octets[3].Focus();
+                    octets[3].SelectedIndex = 41;
+                    form.DialogResult = DialogResult.OK;
+                };
+                Click(frame, 2, 3);
+                Assert.Equal(42, frame.doc.config.GetParamInt(Config.strCommIP4, 0));
+                Start.Stop(frame);
+            }
+        }
+
+        /// <summary>
+        /// The octet boxes of the first device, in their order.
+        /// </summary>
+        private static void Collect(Control parent, List<ComboBox> octets)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is ComboBox && ((ComboBox)c).MaxLength == 3 && (int)c.Tag == 0) octets.Add((ComboBox)c);
+                Collect(c, octets);
+            }
+        }
+
+        [Fact]
         public void LogOnWithTheDevicePasswordGivesMasterAndAWrongOneTheMessage()
         {
             using (Answers answers = new Answers())
