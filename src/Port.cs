@@ -863,7 +863,7 @@ namespace XConsole
                     {
                         this.UpgradeEnd(false);
                     }
-                    else if (this.RxControl(""))
+                    else if (this.RxControl("\u0006"))
                     {
                         this.ModeSet(0, 4, 0);
                     }
@@ -887,7 +887,7 @@ namespace XConsole
                     {
                         this.UpgradeEnd(false);
                     }
-                    else if (this.RxControl(""))
+                    else if (this.RxControl("\u0006"))
                     {
                         this.nBlock++;
                         if (this.nBlock >= nBlockMax)

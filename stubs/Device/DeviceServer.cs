@@ -229,8 +229,8 @@ namespace DeviceStub
 
         /// <summary>
         /// Firmware upgrade, after %RS0 = 0x5f: the device has sent 2,2 and waits for 2, device
-        /// id, 3; then it takes 128 blocks of 0x802 bytes, acknowledging each with one byte, and
-        /// goes back to frames.
+        /// id, 3, which it acknowledges with 6; then it takes 128 blocks of 0x802 bytes,
+        /// acknowledging each with 6, and goes back to frames.
         /// </summary>
         private void RawByte(NetworkStream ns, byte b)
         {
@@ -247,7 +247,11 @@ namespace DeviceStub
             {
                 nRawState = b == 3 ? 3 : 0;
                 nRawCount = 0;
-                if (nRawState == 3) Log("upgrade: device id " + nUpgradeDevID);
+                if (nRawState == 3)
+                {
+                    Log("upgrade: device id " + nUpgradeDevID);
+                    ns.Write(new byte[] { 6 }, 0, 1);
+                }
             }
             else if (++nRawCount == nUpgradeBlockSize)
             {

@@ -354,6 +354,40 @@ namespace XConsole.Tests
             return listener;
         }
 
+        /// <summary>
+        /// Port 0 of the frame connected to a loopback peer that the test drives by hand.
+        /// </summary>
+        private static Socket Peer(WndFrame frame)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            frame.port[0].OpenPort(new byte[] { 127, 0, 0, 1 }, ((IPEndPoint)listener.LocalEndpoint).Port);
+            Socket peer = listener.AcceptSocket();
+            listener.Stop();
+            Assert.True(Start.Pump(() => frame.port[0].bConnect));
+            return peer;
+        }
+
+        [Fact]
+        public void UpgradeSendsNoBlockThatTheDeviceDoesNotAcknowledge()
+        {
+            using (Answers answers = new Answers())
+            {
+                WndFrame frame = Start.Frame();
+                Socket peer = Peer(frame);
+                string strFile = Path.GetTempFileName();
+                File.WriteAllBytes(strFile, new byte[0x80000]);
+                frame.port[0].Upgrade(strFile);
+                Assert.True(Start.Pump(() => frame.doc.strStatus[0] == "Upgrade in progress"));
+                peer.Send(new byte[] { 2, 2 });
+                Assert.True(Start.Pump(() => !frame.port[0].bUpgrade));
+                Assert.Contains("Upgrade Failed. Please try again.", answers.strMsg);
+                peer.Close();
+                File.Delete(strFile);
+                Start.Stop(frame);
+            }
+        }
+
         [Fact]
         public void FramesFromSendAndSendAddAreReadBackByPortIntoTheDoc()
         {
