@@ -590,7 +590,7 @@ namespace XConsole
 
             if (nPos < strDat.Length)
             {
-                strDat.Insert(nPos, str);
+                strDat = strDat.Insert(nPos + 1, str);
                 strDat = strDat.Substring(0, nPos) + strDat.Substring(nPos + 1);
             }
             return strDat;
