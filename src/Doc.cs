@@ -848,7 +848,6 @@ namespace XConsole
             bool bContentEnterEx = false;
             XmlTextReader xrd = null;
             ArrayList strFolder = new ArrayList();
-            nWndCount = 0;
 
             if (!bStartup)
             {
@@ -861,6 +860,7 @@ namespace XConsole
             {
                 strFilename = Application.StartupPath + "\\XStartup.xcad";
             }
+            nWndCount = 0;
             for (i = 0; i < 50; i++) wnd[i].Init(i);
 
             xrd = new XmlTextReader(strFilename);

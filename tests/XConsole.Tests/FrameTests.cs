@@ -179,6 +179,20 @@ namespace XConsole.Tests
         }
 
         [Fact]
+        public void CadOpenCancelledKeepsTheWindows()
+        {
+            using (new Answers())
+            {
+                WndFrame frame = Start.Frame();
+                int n = frame.doc.nWndCount;
+                Click(frame, 24, 26);
+                Assert.Equal(n, frame.doc.nWndCount);
+                Assert.True(frame.wndUsr[frame.doc.WndIdx("Str_ID", "%WndDev")].Visible);
+                Start.Stop(frame);
+            }
+        }
+
+        [Fact]
         public void ConnectionDialogTakesAnOctetPickedFromItsList()
         {
             using (Answers answers = new Answers())
