@@ -805,14 +805,14 @@ namespace XConsole
                 n = nNum % 16;
             else if (nDigit == 1)
             {
-                if (nNum > nCommPortMax)
+                if (nNum >= nCommPortMax)
                     n = (nNum % nCommPortMax) / 16;
                 else
                     n = nNum / 16;
             }
             else if (nDigit == 2)
             {
-                if (nNum > 4096)
+                if (nNum >= 4096)
                     n = (nNum % 4096) / nCommPortMax;
                 else
                     n = nNum / nCommPortMax;

@@ -211,14 +211,16 @@ namespace XConsole.Tests
         }
 
         [Fact]
-        public void DeviceSetupNumbersOverTheirRangeGiveTheirMessagesAndNoOK()
+        public void DeviceSetupShowsTheHardwareAddressAndNumbersOverTheirRangeGiveTheirMessagesAndNoOK()
         {
             Doc doc = NewDoc();
             doc.config.SetParamInt(Config.strCommType, 0);
+            doc.nDevNetworkID = 256;
             using (Answers answers = new Answers())
             {
                 DlgSetupDevice dlg = new DlgSetupDevice(doc, sys, 0);
                 dlg.Show();
+                Assert.Equal("AC DE 48 01 00 00", Find<TextBox>(dlg, "textBoxMac").Text);
                 dlg.textBoxIP1.Text = "300";
                 dlg.textBoxNetworkID.Text = "70000";
                 Press(dlg, "buttonOK");
