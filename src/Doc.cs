@@ -1580,7 +1580,7 @@ namespace XConsole
         /// </summary>
         public bool CtlNew(int nWndID, string strCtlType)
         {
-            if (WndCtlCount(nWndID) < 1000)
+            if (CtlCount() < 1000)
             {
                 ctl[CtlCount()].Init(CtlCount(), strCtlType);
                 wnd[nWndID].nChildCtlID.Add(CtlCount());

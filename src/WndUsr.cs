@@ -2118,7 +2118,7 @@ namespace XConsole
 
 		private void OnKeyDown(object sender, KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right)
+			if (modCtl[nModSelected] != null && (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right))
 			{
 				// A label being edited is committed before focus moves, so the typed text is kept.
 				if (modCtl[nModSelected].StrType() == "Label" && modCtl[nModSelected].bTextClicked)
@@ -2130,7 +2130,7 @@ namespace XConsole
 				ModCtlTab(nModSelected, e.KeyCode);
 				e.Handled = true;
 			}
-			if (e.KeyCode == Keys.Return || (modCtl[nModSelected].StrType() == "Button" && e.KeyCode == Keys.Space))
+			if (modCtl[nModSelected] != null && (e.KeyCode == Keys.Return || (modCtl[nModSelected].StrType() == "Button" && e.KeyCode == Keys.Space)))
 				modCtl[nModSelected].KeyEnter();
 			if (e.KeyCode == Keys.Escape)
 				Close();

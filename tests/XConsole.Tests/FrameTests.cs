@@ -179,6 +179,27 @@ namespace XConsole.Tests
         }
 
         [Fact]
+        public void AnEmptyNewWindowTakesKeysAndNewControlsStopAtTheTotalOf1000()
+        {
+            using (new Answers())
+            {
+                WndFrame frame = Start.Frame();
+                Click(frame, 21, 23);
+                int n = frame.doc.nWndCount;
+                Click(frame, 24, 29);
+                WndUsr wnd = frame.wndUsr[n];
+                foreach (Keys key in new Keys[] { Keys.Down, Keys.Return, Keys.Space })
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wnd, new object[] { new KeyEventArgs(key) });
+                Assert.True(wnd.Visible);
+                while (frame.doc.CtlCount() < 999) frame.doc.CtlNew(0, "Label");
+                Assert.True(wnd.ModCtlNew("Label"));
+                Assert.False(wnd.ModCtlNew("Label"));
+                Assert.Equal(1000, frame.doc.CtlCount());
+                Start.Stop(frame);
+            }
+        }
+
+        [Fact]
         public void CadOpenCancelledKeepsTheWindows()
         {
             using (new Answers())
