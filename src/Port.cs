@@ -236,7 +236,7 @@ namespace XConsole
                     }
                     if (count > 0)
                     {
-                        this.portSerial.Read(buffer, 0, count);
+                        count = this.portSerial.Read(buffer, 0, count);
                     }
                 }
                 catch
@@ -246,14 +246,21 @@ namespace XConsole
             }
             else
             {
-                count = this.portSocket.Available;
-                if (count > 0x400)
+                try
                 {
-                    count = 0x400;
+                    count = this.portSocket.Available;
+                    if (count > 0x400)
+                    {
+                        count = 0x400;
+                    }
+                    if (count > 0)
+                    {
+                        count = this.portSocket.Receive(buffer, 0, count, SocketFlags.None);
+                    }
                 }
-                if (count > 0)
+                catch
                 {
-                    this.portSocket.Receive(buffer, 0, count, SocketFlags.None);
+                    count = 0;
                 }
             }
 
