@@ -194,10 +194,7 @@ namespace XConsole
             bSocketTrying = false;
             try
             {
-                if (ar.CompletedSynchronously)
-                {
-                    ((Socket)ar.AsyncState).EndConnect(ar);
-                }
+                ((Socket)ar.AsyncState).EndConnect(ar);
             }
             catch
             {
@@ -208,6 +205,7 @@ namespace XConsole
         public void ClosePort()
         {
             portSerial.Close();
+            portSocket.Close();
         }
 
         private void PortSerialProblem()
