@@ -1151,7 +1151,7 @@ namespace XConsole
 							{
 								if (strChildID == doc.ctl[doc.wnd[j].nChildCtlID[k]].GetParamStr("Str_ChildID"))
 								{
-									if (nID != k)
+									if (nID != k || j != nWndID)
 									{
 										// A null check skips controls that have not been built
 										// yet.
