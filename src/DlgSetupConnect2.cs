@@ -442,12 +442,13 @@ namespace XConsole {
             System.Drawing.StringFormat sf = new System.Drawing.StringFormat();
             sf.Alignment = System.Drawing.StringAlignment.Center;
             sf.LineAlignment = System.Drawing.StringAlignment.Center;
-            System.Drawing.Rectangle r = e.ClipRectangle;
+            System.Drawing.Rectangle r = ClientRectangle;
             if (Checked)
                 r.Offset(0, 1);
-            e.Graphics.DrawString(SetText, Font,
-                                  new System.Drawing.SolidBrush(ForeColor),
-                                  r, sf);
+            System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(ForeColor);
+            e.Graphics.DrawString(SetText, Font, brush, r, sf);
+            brush.Dispose();
+            sf.Dispose();
         }
 
         protected override void OnCheckedChanged(System.EventArgs e) {
