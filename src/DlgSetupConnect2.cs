@@ -388,6 +388,7 @@ namespace XConsole {
                 process.StartInfo.FileName = "devmgmt.msc";
                 process.StartInfo.CreateNoWindow = true;
                 process.Start();
+                process.Dispose();
             }
             catch {
             }
@@ -399,6 +400,7 @@ namespace XConsole {
                 process.StartInfo.FileName = "cmd";
                 process.StartInfo.CreateNoWindow = true;
                 process.Start();
+                process.Dispose();
             }
             catch {
             }

@@ -394,6 +394,7 @@ namespace XConsole
             rect = Rect(rect);
             SolidBrush brush = new SolidBrush(color);
             g.FillRectangle(brush, rect);
+            brush.Dispose();
 
             ControlPaint.DrawBorder3D(g, rect, style);
         }
@@ -402,6 +403,7 @@ namespace XConsole
             rect = Rect(rect);
             LinearGradientBrush brush = new LinearGradientBrush(rect, colorTop, colorBottom, LinearGradientMode.Vertical);
             g.FillRectangle(brush, rect);
+            brush.Dispose();
 
             DrawBorder3D(g, rect, style);
         }
@@ -411,6 +413,7 @@ namespace XConsole
             LinearGradientBrush brush = new LinearGradientBrush(rectGradient, colorTop, colorBottom, LinearGradientMode.Vertical);
             brush.WrapMode = System.Drawing.Drawing2D.WrapMode.TileFlipX;
             g.FillRectangle(brush, rect);
+            brush.Dispose();
 
             DrawBorder3D(g, rect, style);
         }

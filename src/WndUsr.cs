@@ -2025,7 +2025,7 @@ namespace XConsole
 			{
 				if (bGroupSelect)
 				{
-					e.Graphics.DrawRectangle(new Pen(Color.LightGray), rectGroupSelect);
+					e.Graphics.DrawRectangle(Pens.LightGray, rectGroupSelect);
 				}
 			}
 		}
