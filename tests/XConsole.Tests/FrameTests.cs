@@ -120,6 +120,15 @@ namespace XConsole.Tests
             }
         }
 
+        /// <summary>
+        /// The keys as the window's own key handler takes them.
+        /// </summary>
+        private static void KeyDown(WndUsr wnd, params Keys[] keys)
+        {
+            foreach (Keys key in keys)
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wnd, new object[] { new KeyEventArgs(key) });
+        }
+
         [Fact]
         public void ArrowKeysFromABandwidthReachItsBypassAndSpaceTogglesIt()
         {
@@ -129,8 +138,7 @@ namespace XConsole.Tests
                 Opener(frame, "WndCh").KeyEnter();
                 WndUsr wnd = frame.wndUsr[frame.doc.WndIdx("Str_ID", "WndCh")];
                 wnd.ModCtlTabShow(Array.FindIndex(wnd.modCtl, c => c != null && c.nFocusID == 25));
-                foreach (Keys key in new Keys[] { Keys.Down, Keys.Right, Keys.Space })
-                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wnd, new object[] { new KeyEventArgs(key) });
+                KeyDown(wnd, Keys.Down, Keys.Right, Keys.Space);
                 ModCtl bypass = Array.Find(wnd.modCtl, c => c != null && c.nFocusID == 34);
                 Assert.Equal("Int_EQb0", new DatInfo().GetTitleFromMod(frame.doc.ctl[bypass.nCtlID].GetParamStr("Str_Module")));
                 Assert.Equal(1, frame.doc.DatGet("Int_EQb0", bypass.nDev, bypass.nIO, bypass.nCh, bypass.nAux));
@@ -188,8 +196,7 @@ namespace XConsole.Tests
                 int n = frame.doc.nWndCount;
                 Click(frame, 24, 29);
                 WndUsr wnd = frame.wndUsr[n];
-                foreach (Keys key in new Keys[] { Keys.Down, Keys.Return, Keys.Space })
-                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wnd, new object[] { new KeyEventArgs(key) });
+                KeyDown(wnd, Keys.Down, Keys.Return, Keys.Space);
                 Assert.True(wnd.Visible);
                 while (frame.doc.CtlCount() < 999) frame.doc.CtlNew(0, "Label");
                 Assert.True(wnd.ModCtlNew("Label"));
@@ -357,18 +364,31 @@ namespace XConsole.Tests
         }
 
         /// <summary>
-        /// A loopback device that echoes every byte, as the device acknowledges a write by
-        /// echoing it. Port 0 of the frame is connected to it.
+        /// Port 0 of the frame connected to a loopback peer that the test drives by hand.
         /// </summary>
-        private static TcpListener Echo(WndFrame frame, MemoryStream rx)
+        private static Socket Peer(WndFrame frame)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
+            frame.port[0].OpenPort(new byte[] { 127, 0, 0, 1 }, ((IPEndPoint)listener.LocalEndpoint).Port);
+            Socket peer = listener.AcceptSocket();
+            listener.Stop();
+            Assert.True(Start.Pump(() => frame.port[0].bConnect));
+            return peer;
+        }
+
+        /// <summary>
+        /// A loopback device that echoes every byte, as the device acknowledges a write by
+        /// echoing it. Port 0 of the frame is connected to it.
+        /// </summary>
+        private static void Echo(WndFrame frame, MemoryStream rx)
+        {
+            Socket peer = Peer(frame);
             Thread thread = new Thread(delegate()
             {
                 try
                 {
-                    using (Socket s = listener.AcceptSocket())
+                    using (Socket s = peer)
                     {
                         byte[] buf = new byte[4096];
                         int n;
@@ -383,24 +403,7 @@ namespace XConsole.Tests
             });
             thread.IsBackground = true;
             thread.Start();
-            frame.port[0].OpenPort(new byte[] { 127, 0, 0, 1 }, ((IPEndPoint)listener.LocalEndpoint).Port);
-            Start.Pump(() => frame.port[0].bConnect && !frame.port[0].bCommError);
-            Assert.True(frame.port[0].bConnect);
-            return listener;
-        }
-
-        /// <summary>
-        /// Port 0 of the frame connected to a loopback peer that the test drives by hand.
-        /// </summary>
-        private static Socket Peer(WndFrame frame)
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            frame.port[0].OpenPort(new byte[] { 127, 0, 0, 1 }, ((IPEndPoint)listener.LocalEndpoint).Port);
-            Socket peer = listener.AcceptSocket();
-            listener.Stop();
-            Assert.True(Start.Pump(() => frame.port[0].bConnect));
-            return peer;
+            Start.Pump(() => !frame.port[0].bCommError);
         }
 
         [Fact]
@@ -429,7 +432,7 @@ namespace XConsole.Tests
             using (new Answers())
             {
                 WndFrame frame = Start.Frame();
-                TcpListener listener = Echo(frame, new MemoryStream());
+                Echo(frame, new MemoryStream());
                 Doc doc = frame.doc;
                 frame.Send(true, "LVL0", 0, 1, 2, 0, -1, 77);
                 frame.SendClear();
@@ -441,7 +444,6 @@ namespace XConsole.Tests
                 Assert.Equal(77, doc.DatGet("Int_LVL0", 0, 1, 2, 0));
                 Assert.Equal(1234, doc.DatGet("Int_EQF0", 0, 0, 1, 3));
                 Assert.Equal(1, doc.DatGet("Int_MUT0", 0, 0, 1, 0));
-                listener.Stop();
                 Start.Stop(frame);
             }
         }
@@ -453,7 +455,7 @@ namespace XConsole.Tests
             {
                 WndFrame frame = Start.Frame();
                 MemoryStream rx = new MemoryStream();
-                TcpListener listener = Echo(frame, rx);
+                Echo(frame, rx);
                 Doc doc = frame.doc;
                 frame.SendAll(0, true);
                 Start.Pump(() => doc.strStatus[0] == "Down Sync OK");
@@ -463,7 +465,6 @@ namespace XConsole.Tests
                 // One frame per channel, each with the channel's level among its groups.
                 int nLevels = str.Split(new string[] { "\u0003LVL0" }, StringSplitOptions.None).Length - 1;
                 Assert.Equal(doc.nDevChInCount[0] + doc.nDevChOutCount[0], nLevels);
-                listener.Stop();
                 Start.Stop(frame);
             }
         }
