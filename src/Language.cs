@@ -20,25 +20,25 @@ namespace XConsole
             // Null resolver stops the parser from fetching external DTDs or entities.
             xmlDoc.XmlResolver = null;
             string xpath = "Root/" + "language";
-            // On first run this only writes defaults ("ch", 2 inputs, 4 outputs). setLanuage is
+            // On first run this only writes defaults ("ch", 2 inputs, 4 outputs). SetLanguage is
             // not called until a later run finds the file.
             if (!File.Exists(language_path))
             {
-                XmlTextWriter writer2 = new XmlTextWriter(filename, null);
-                writer2.Formatting = Formatting.Indented;
-                writer2.QuoteChar = '\'';
-                writer2.WriteStartElement("Root");
-                writer2.WriteElementString("language", "ch");
-                writer2.WriteElementString("InCountMax", "2");
-                writer2.WriteElementString("OutCountMax", "4");
-                writer2.Close();
+                XmlTextWriter writer = new XmlTextWriter(filename, null);
+                writer.Formatting = Formatting.Indented;
+                writer.QuoteChar = '\'';
+                writer.WriteStartElement("Root");
+                writer.WriteElementString("language", "ch");
+                writer.WriteElementString("InCountMax", "2");
+                writer.WriteElementString("OutCountMax", "4");
+                writer.Close();
             }
             else
             {
                 xmlDoc.Load(filename);
                 // Missing element gives a null node and a NullReferenceException on the next line.
                 XmlNode node = xmlDoc.SelectSingleNode(xpath);
-                lanuage.setLanuage(node.InnerText);
+                sys.SetLanguage(node.InnerText);
             }
         }
 
@@ -112,7 +112,7 @@ namespace XConsole
             xmlDoc.Save(filename);
         }
 
-        Sys lanuage = new Sys();
+        Sys sys = new Sys();
         public string s = "";
     }
 }

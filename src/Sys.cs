@@ -341,13 +341,13 @@ namespace XConsole
 		// Command Range index
 		public ushort[] CommandDatMax = {1, 1, 220, 161, 29};
 		/////////////////////////////////////////////////////////////////////////////////////
-		public void setLanuage(string s)
+		public void SetLanguage(string s)
 		{
-			n_Lanuage = s;
+			strLanguage = s;
 		}
 		public bool Is_ch()
 		{
-			if (n_Lanuage == "ch")
+			if (strLanguage == "ch")
 			{
 				return true;
 			}
@@ -356,7 +356,7 @@ namespace XConsole
 		}
 		/////////////////////////////////////////////////////////////////////////////////////
         // General Rectangle, Color and String Function
-        private static string n_Lanuage = "en";
+        private static string strLanguage = "en";
         public Rectangle Rect(Rectangle rect)
         {
             if (rect.Width < 10)
@@ -503,8 +503,7 @@ namespace XConsole
         }
         public int StrToInt32(string str)
         {
-            char[] chrData = new char[nLinkMax];
-            chrData = str.ToCharArray();
+            char[] chrData = str.ToCharArray();
 
             bool bMinus = false;
             int nNum = 0;
@@ -532,8 +531,7 @@ namespace XConsole
         }
         public double StrToDouble(string str)
         {
-            char[] chrData = new char[nLinkMax];
-            chrData = str.ToCharArray();
+            char[] chrData = str.ToCharArray();
 
             bool bDecimal = false;
             bool bMinus = false;
@@ -632,7 +630,7 @@ namespace XConsole
                 }
                 else
                     nDat = 0;
-                str += (char)(nDat + nLinkMax);
+                str += (char)(nDat + ' ');
             }
 
             for (n = 0; n < str.Length; n++)
@@ -652,7 +650,7 @@ namespace XConsole
             if (nDigit < str.Length)
                 return (byte)str[str.Length - nDigit - 1];
             else
-                return nLinkMax;
+                return (byte)' ';
         }
         public int ConvAscToNum(byte[] nBuf, int nIdx, int nDigits)
         {
@@ -660,7 +658,7 @@ namespace XConsole
             for (int n = 0; n < nDigits; n++)
             {
                 nNum *= 96;
-                nNum += (nBuf[nIdx + n] - nLinkMax);
+                nNum += (nBuf[nIdx + n] - ' ');
             }
             return nNum;
         }
@@ -671,7 +669,7 @@ namespace XConsole
             {
                 nNum *= 96;
                 if(nIdx+n < nArray.Count)
-                    nNum += (int)nArray[nIdx + n] - nLinkMax;
+                    nNum += (int)nArray[nIdx + n] - ' ';
             }
             return nNum;
         }
@@ -808,17 +806,17 @@ namespace XConsole
                 n = nNum % 16;
             else if (nDigit == 1)
             {
-                if (nNum >= nCommPortMax)
-                    n = (nNum % nCommPortMax) / 16;
+                if (nNum >= 256)
+                    n = (nNum % 256) / 16;
                 else
                     n = nNum / 16;
             }
             else if (nDigit == 2)
             {
                 if (nNum >= 4096)
-                    n = (nNum % 4096) / nCommPortMax;
+                    n = (nNum % 4096) / 256;
                 else
-                    n = nNum / nCommPortMax;
+                    n = nNum / 256;
             }
             else
                 n = nNum / 4096;
