@@ -29,8 +29,7 @@ namespace XConsole
         /// </summary>
         public int GetParamCount(string strTitle)
         {
-            int res = GetParamIntArray(GetParamIdx(strTitle)).Count;
-            return res;
+            return GetParamIntArray(GetParamIdx(strTitle)).Count;
         }
 
         /// <summary>
@@ -115,7 +114,7 @@ namespace XConsole
         /// </summary>
         public Rectangle GetParamRect(int nIdx)
         {
-            string[] sPoints = new string[10];
+            string[] sPoints;
             if (GetParamType(nIdx) == "Rect")
             {
                 sPoints = GetParamRaw(nIdx).Split(',');
@@ -139,7 +138,7 @@ namespace XConsole
         /// </summary>
         public Color GetParamColor(int nIdx)
         {
-            string[] sRGB = new string[10];
+            string[] sRGB;
             if (GetParamType(nIdx) == "Color")
             {
                 sRGB = GetParamRaw(nIdx).Split(',');
@@ -198,7 +197,7 @@ namespace XConsole
                 return (int)intArray[nPos];
             else if(intArray.Count > 0)
                 return (int)intArray[0];
-            return -10000;
+            return Sys.nError;
         }
 
         public ArrayList GetParamIntArray(string strTitle)
@@ -218,7 +217,7 @@ namespace XConsole
                 if (sGet != "")
                     return sys.StrToDouble(sGet);
             }
-            return -10000;
+            return Sys.nError;
         }
 
         public double GetParamDbl(string strTitle)
@@ -233,7 +232,7 @@ namespace XConsole
                 return (double)dblArray[nPos];
             else if (dblArray.Count > 0)
                 return (double)dblArray[0];
-            return -10000;
+            return Sys.nError;
         }
 
         public ArrayList GetParamDblArray(string strTitle)
@@ -245,7 +244,7 @@ namespace XConsole
         {
             int nRes;
             ArrayList intArray = new ArrayList();
-            string[] sArray = new string[10];
+            string[] sArray;
             if (GetParamType(nIdx) == "Int")
             {
                 sArray = GetParamRaw(nIdx).Split(',');
@@ -266,7 +265,7 @@ namespace XConsole
         {
             double dRes;
             ArrayList dblArray = new ArrayList();
-            string[] sArray = new string[10];
+            string[] sArray;
             if (GetParamType(nIdx) == "Dbl")
             {
                 sArray = GetParamRaw(nIdx).Split(',');
@@ -284,9 +283,8 @@ namespace XConsole
 
         public ArrayList GetParamStrArray(int nIdx)
         {
-            string sRes;
             ArrayList strArray = new ArrayList();
-            string[] sArray = new string[10];
+            string[] sArray;
             if (GetParamType(nIdx) == "Str")
             {
                 sArray = GetParamRaw(nIdx).Split(',');
@@ -294,8 +292,7 @@ namespace XConsole
                 {
                     // Pieces are kept exactly as written, including empty ones and surrounding
                     // spaces.
-                    sRes = sArray[i];
-                    strArray.Add(sRes);
+                    strArray.Add(sArray[i]);
                 }
             }
             return strArray;
@@ -341,8 +338,7 @@ namespace XConsole
 
         public void SetParamRect(string strTitle, string strRect)
         {
-            string[] sPoints = new string[10];
-            sPoints = strRect.Split(',');
+            string[] sPoints = strRect.Split(',');
             // Fewer than four parts leaves the entry unchanged. Parts beyond four are ignored and
             // empty ones become 10, so ",5,,40" stores 10,5,10,40.
             if (sPoints.Length >= 4)
@@ -403,7 +399,7 @@ namespace XConsole
         {
             ArrayList strArray = GetParamStrArray(strTitle);
             if (nPos < strArray.Count)
-                strArray[nPos] = (object)str;
+                strArray[nPos] = str;
             SetParamStrArray(strTitle, strArray);
         }
 
@@ -429,7 +425,7 @@ namespace XConsole
         {
             ArrayList intArray = GetParamIntArray(strTitle);
             if (nPos < intArray.Count)
-                intArray[nPos] = (object)nNum;
+                intArray[nPos] = nNum;
             SetParamIntArray(strTitle, intArray);
         }
 
