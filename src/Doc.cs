@@ -25,11 +25,11 @@ namespace XConsole
 
         public Config config = new Config();
 
-        public Ctl[] ctl = new Ctl[1000];
+        public Ctl[] ctl = new Ctl[Sys.nCtlMax];
 
-        public Wnd[] wnd = new Wnd[50];
+        public Wnd[] wnd = new Wnd[Sys.nWndMax];
 
-        public Mod[] mod = new Mod[100];
+        public Mod[] mod = new Mod[Sys.nModMax];
 
         public int nWndCount = 0;
 
@@ -39,15 +39,15 @@ namespace XConsole
 
         public int nSecurityLevel = 0;
 
-        public string[] strStatus = new string[16];
+        public string[] strStatus = new string[Sys.nDevMax];
 
         /// <summary>
         /// Channels selected for a partial data save; bSaveMute through bSaveMix select the
         /// parameter kinds.
         /// </summary>
-        public bool[] bSaveIn = new bool[8];
+        public bool[] bSaveIn = new bool[Sys.nChMax];
 
-        public bool[] bSaveOut = new bool[8];
+        public bool[] bSaveOut = new bool[Sys.nChMax];
 
         public bool bSaveMute = false;
 
@@ -72,20 +72,20 @@ namespace XConsole
         /// <summary>
         /// Indexed as [device 0..15, side 0 input or 1 output, channel 0..7].
         /// </summary>
-        public Dat[,,] dat = new Dat[16, 2, 8]; 
+        public Dat[,,] dat = new Dat[Sys.nDevMax, 2, Sys.nChMax]; 
 
-        public bool[] bProg = new bool[16];
+        public bool[] bProg = new bool[Sys.nDevMax];
 
-        public int[] nProgNum = new int[16];
+        public int[] nProgNum = new int[Sys.nDevMax];
 
         /// <summary>
         /// Set on the source device by every DatSet that finds its module.
         /// </summary>
-        public bool[] bProgModified = new bool[16];
+        public bool[] bProgModified = new bool[Sys.nDevMax];
 
-        public string[] strFileName = new string[16];
+        public string[] strFileName = new string[Sys.nDevMax];
 
-        public string[] strProduct = new string[16];
+        public string[] strProduct = new string[Sys.nDevMax];
 
         public string strCompany = "";
 
@@ -97,35 +97,35 @@ namespace XConsole
 
         public bool bGraphPlotPhase = false;
 
-        public bool[] bGraphPlotCh = new bool[8];
+        public bool[] bGraphPlotCh = new bool[Sys.nChMax];
 
-        public string[] strLinkName = new string[32];
+        public string[] strLinkName = new string[Sys.nLinkMax];
 
-        public int[] nLinkIO = new int[32];
+        public int[] nLinkIO = new int[Sys.nLinkMax];
 
         /// <summary>
         /// 32 link groups of up to 8 members, the same shape DatSet reads from config.
         /// </summary>
-        public int[,] nLinkDev = new int[32, 8];
+        public int[,] nLinkDev = new int[Sys.nLinkMax, Sys.nLinkGrpMax];
 
-        public int[,] nLinkCh = new int[32, 8];
+        public int[,] nLinkCh = new int[Sys.nLinkMax, Sys.nLinkGrpMax];
 
-        public string[] strDevProductName = new string[16];
+        public string[] strDevProductName = new string[Sys.nDevMax];
 
-        public string[] strDevName = new string[16];
+        public string[] strDevName = new string[Sys.nDevMax];
 
         /// <summary>
         /// 31 names per device; ProgName and the packed file use programs 0..29.
         /// </summary>
-        public string[,] strDevProgName = new string[16, 31];
+        public string[,] strDevProgName = new string[Sys.nDevMax, 31];
 
         public string strDevMasterPassword = "\u0002";
 
-        public int[] nDevChInCount = new int[16];
+        public int[] nDevChInCount = new int[Sys.nDevMax];
 
-        public int[] nDevChOutCount = new int[16];
+        public int[] nDevChOutCount = new int[Sys.nDevMax];
 
-        public int[] nDevSampling = new int[16];
+        public int[] nDevSampling = new int[Sys.nDevMax];
 
         public int[] nDevIP = new int[4];
 
@@ -135,19 +135,19 @@ namespace XConsole
 
         public int nDevNetworkID = 0;
 
-        public int[] nDevOemProgNum = new int[16];
+        public int[] nDevOemProgNum = new int[Sys.nDevMax];
 
-        public int[,] nDevLock = new int[16,18];
+        public int[,] nDevLock = new int[Sys.nDevMax, Sys.nLockDevMax];
 
-        public bool[] bDevMicExist = new bool[16];
+        public bool[] bDevMicExist = new bool[Sys.nDevMax];
 
-        public bool[,] bDevMicEnable = new bool[16,8];
+        public bool[,] bDevMicEnable = new bool[Sys.nDevMax, Sys.nChMax];
 
-        public bool[,] bDevMicPhantom = new bool[16,8];
+        public bool[,] bDevMicPhantom = new bool[Sys.nDevMax, Sys.nChMax];
 
         public bool bPortConnect = false;
 
-        public bool[] bUpsyncPass = new bool[16];
+        public bool[] bUpsyncPass = new bool[Sys.nDevMax];
 
         public string strXmlFileName = "";
 
@@ -164,22 +164,22 @@ namespace XConsole
             wndFrame = _wndFrame;
             sys = _sys;
             config.Init();
-            for (int dev = 0; dev < 16; dev++)
+            for (int dev = 0; dev < Sys.nDevMax; dev++)
             {
                 nDevSampling[dev] = 1;
                 bProg[dev] = false;
                 bDevMicExist[dev] = false;
                 strProduct[dev] = "XD";
                 for (int progid = 0; progid < 31; progid++) strDevProgName[dev, progid] = "";
-                for (int devparamid = 0; devparamid < 18; devparamid++) nDevLock[dev, devparamid] = 0; 
-                for (int ch = 0; ch < 8; ch++)
+                for (int devparamid = 0; devparamid < Sys.nLockDevMax; devparamid++) nDevLock[dev, devparamid] = 0; 
+                for (int ch = 0; ch < Sys.nChMax; ch++)
                 {
                     bDevMicEnable[dev, ch] = false;
                     bDevMicPhantom[dev, ch] = false;
                 }
                 for (int io = 0; io < 2; io++)
                 {
-                    for (int ch = 0; ch < 8; ch++)
+                    for (int ch = 0; ch < Sys.nChMax; ch++)
                     {
                         dat[dev, io, ch] = new Dat();
                         if (io == 0) dat[dev, io, ch].Init(false); else dat[dev, io, ch].Init(true);
@@ -204,9 +204,9 @@ namespace XConsole
             }
             // Every window, control and module slot gets an instance up front, so Init and
             // indexing never meet null.
-            for (int i1 = 0; i1 < 50; i1++) wnd[i1] = new Wnd();
-            for (int i2 = 0; i2 < 1000; i2++) ctl[i2] = new Ctl();
-            for (int i3 = 0; i3 < 100; i3++) mod[i3] = new Mod();
+            for (int i = 0; i < Sys.nWndMax; i++) wnd[i] = new Wnd();
+            for (int i = 0; i < Sys.nCtlMax; i++) ctl[i] = new Ctl();
+            for (int i = 0; i < Sys.nModMax; i++) mod[i] = new Mod();
 
             nXPanelIP[0] = 192;
             nXPanelIP[1] = 168;
@@ -306,7 +306,7 @@ namespace XConsole
                         }
                         if (bVersionEnter)
                         {
-                            if (strText == "9.06") bVersionValid = true;
+                            if (strText == Sys.strAppVersion) bVersionValid = true;
                             bVersionEnter = false;
                         }
                         if (bContentEnter)
@@ -388,7 +388,7 @@ namespace XConsole
             string strContent = "<Root xmlns:id='XConfig_v1.00'></Root>";
             doc.Load(new StringReader(strContent));
             XmlCreateElement(doc, "Format", "XConfig", doc.DocumentElement);
-            XmlCreateElement(doc, "Version", "9.06", doc.DocumentElement);
+            XmlCreateElement(doc, "Version", Sys.strAppVersion, doc.DocumentElement);
             root = XmlCreateElement(doc, "System", "", doc.DocumentElement);
             // Setting titles become element names, so they must be valid XML names.
             for (i = 0; i < config.strParam.Count; i++) XmlCreateElement(doc, config.GetParamTitle(i), config.GetParamRaw(i), root);
@@ -574,7 +574,7 @@ namespace XConsole
             string strContent = "<Root xmlns:id='XData_v1.00'></Root>";
             doc.Load(new StringReader(strContent));
             XmlCreateElement(doc, "Format", "XData", doc.DocumentElement);
-            XmlCreateElement(doc, "Version", "9.06", doc.DocumentElement);
+            XmlCreateElement(doc, "Version", Sys.strAppVersion, doc.DocumentElement);
             root = XmlCreateElement(doc, "Audio", "", doc.DocumentElement);
             for (ch = 0; ch < nDevChInCount[nDev]; ch++)
             {
@@ -791,8 +791,8 @@ namespace XConsole
             string strContent = "<Root xmlns:id='XData_v1.00'></Root>";
             doc.Load(new StringReader(strContent));
             XmlCreateElement(doc, "Format", "XData", doc.DocumentElement);
-            XmlCreateElement(doc, "Version", "9.06", doc.DocumentElement);
-            for (nprog = 0; nprog < 30; nprog++)
+            XmlCreateElement(doc, "Version", Sys.strAppVersion, doc.DocumentElement);
+            for (nprog = 0; nprog < Sys.nProgMax; nprog++)
             {
                 // The folder is listed again for every program.
                 DirectoryInfo di = new DirectoryInfo(strPath);
@@ -861,7 +861,7 @@ namespace XConsole
                 strFilename = Application.StartupPath + "\\XStartup.xcad";
             }
             nWndCount = 0;
-            for (i = 0; i < 50; i++) wnd[i].Init(i);
+            for (i = 0; i < Sys.nWndMax; i++) wnd[i].Init(i);
 
             xrd = new XmlTextReader(strFilename);
             xrd.WhitespaceHandling = WhitespaceHandling.None;
@@ -884,7 +884,7 @@ namespace XConsole
                         }
                         if (bVersionEnter)
                         {
-                            if (strText == "9.06") bVersionValid = true;
+                            if (strText == Sys.strAppVersion) bVersionValid = true;
                             bVersionEnter = false;
                         }
                         if (bContentEnter)
@@ -990,7 +990,7 @@ namespace XConsole
             string strContent = "<Root xmlns:id='XCAD_v1.00'></Root>";
             doc.Load(new StringReader(strContent));
             XmlCreateElement(doc, "Format", "XCAD", doc.DocumentElement);
-            XmlCreateElement(doc, "Version", "9.06", doc.DocumentElement);
+            XmlCreateElement(doc, "Version", Sys.strAppVersion, doc.DocumentElement);
             root = XmlCreateElement(doc, "Own", "", doc.DocumentElement);
             cad = XmlCreateElement(doc, "Child", "", doc.DocumentElement);
             for (i = 0; i < nWndCount; i++)
@@ -1001,7 +1001,7 @@ namespace XConsole
                 for (j = 0; j < wnd[i].strParam.Count; j++) XmlCreateElement(doc, wnd[i].GetParamTitle(j), wnd[i].GetParamRaw(j), elem);
                 for (j = 0; j < wnd[i].nChildCtlID.Count; j++)
                 {
-                    id = (int)wnd[i].nChildCtlID[j];
+                    id = wnd[i].nChildCtlID[j];
                     // Control types are used as element names, so they must be valid XML names.
                     elem = XmlCreateElement(doc, ctl[id].strType, "", ctlElem);
                     for (int k = 0; k < ctl[id].strParam.Count; k++) XmlCreateElement(doc, ctl[id].GetParamTitle(k), ctl[id].GetParamRaw(k), elem);
@@ -1050,7 +1050,7 @@ namespace XConsole
                         }
                         if (bVersionEnter)
                         {
-                            if (strText == "9.06") bVersionValid = true;
+                            if (strText == Sys.strAppVersion) bVersionValid = true;
                             bVersionEnter = false;
                         }
                         if (bContentEnterEx)
@@ -1127,10 +1127,10 @@ namespace XConsole
         public double DatGetUsr(string strTitle, int nDev, int nIO, int nCh, int nAux, int nAlter)
         {
             // Out-of-range indexes give 0 here, not the -10000 of a missing value.
-            if (nDev < 0 || nDev >= 16 || nIO < 0 || nIO >= 2 || nCh < 0 || nCh >= 8 || nAux < 0) return 0;
+            if (nDev < 0 || nDev >= Sys.nDevMax || nIO < 0 || nIO >= 2 || nCh < 0 || nCh >= Sys.nChMax || nAux < 0) return 0;
             // -10000 is returned when the module is unknown or the step is at or above the module
             // maximum. DatGetStr shows any text starting with it as "Off".
-            double d1, d2, d3, d4, d5, d6, d0 = -10000;
+            double d1, d2, d3, d4, d5, d6, d0 = Sys.nError;
             int m,n,o;
             string strModule = dat[nDev, nIO, nCh].GetParamName(strTitle);
             int n0 = dat[nDev, nIO, nCh].GetParamInt(strTitle, nAux);
@@ -1179,7 +1179,7 @@ namespace XConsole
         /// </summary>
         public string DatGetStr(string strTitle, int nDev, int nIO, int nCh, int nAux, bool bUnit)
         {
-            if (nDev < 0 || nDev >= 16 || nIO < 0 || nIO >= 2 || nCh < 0 || nCh >= 8 || nAux < 0) return "";
+            if (nDev < 0 || nDev >= Sys.nDevMax || nIO < 0 || nIO >= 2 || nCh < 0 || nCh >= Sys.nChMax || nAux < 0) return "";
             int i, n = DatGet(strTitle, nDev, nIO, nCh, nAux);
             string str = datInfo.GetModFromTitle(strTitle);
             string str0 = "";
@@ -1214,9 +1214,9 @@ namespace XConsole
             }
             // Any text starting with the text of -10000, the no-value result of DatGetUsr, is
             // shown as "Off".
-            if (str0.Length >= sys.NumToStr(-10000).Length)
+            if (str0.Length >= sys.NumToStr(Sys.nError).Length)
             {
-                if (sys.SubString(str0, 0, sys.NumToStr(-10000).Length) == sys.NumToStr(-10000)) str0 = "Off";
+                if (sys.SubString(str0, 0, sys.NumToStr(Sys.nError).Length) == sys.NumToStr(Sys.nError)) str0 = "Off";
             }
             return str0;
         }
@@ -1227,10 +1227,10 @@ namespace XConsole
         /// </summary>
         public int DatGet(string strTitle, int nDev, int nIO, int nCh, int nAux)
         {
-            if (nDev < 0 || nIO < 0 || nCh < 0 || nAux < 0) return -10000;
+            if (nDev < 0 || nIO < 0 || nCh < 0 || nAux < 0) return Sys.nError;
             string module = dat[nDev, nIO, nCh].GetParamName(strTitle);
             int idx = dat[nDev, nIO, nCh].GetParamInt(strTitle, nAux);
-            if (idx < 0) return -10000;
+            if (idx < 0) return Sys.nError;
             if (idx < ModDatMax(nDev, module)) return idx;
             return ModDatDefault(nDev, module);
         }
@@ -1243,8 +1243,8 @@ namespace XConsole
         public int DatSet(string strTitle, int nDev, int nIO, int nCh, int nAux, int nDat, bool bCommOut, bool bLinkEnable)
         {
             int i, j;
-            int[] nChDev = new int[8];
-            int[] nChCh = new int[8];
+            int[] nChDev = new int[Sys.nLinkGrpMax];
+            int[] nChCh = new int[Sys.nLinkGrpMax];
             if (nDev < 0 || nIO < 0 || nCh < 0 || nAux < 0) return 0; 
             if (ModIdx(datInfo.GetModFromTitle(strTitle)) >= 0)
             {
@@ -1258,52 +1258,52 @@ namespace XConsole
                     // Each of the 32 link groups copies only the parameter kinds enabled for it.
                     // The title prefix decides the kind; for example, any title starting with
                     // "Int_LVL" counts as gain.
-                    for (i = 0; i < 32; i++)
+                    for (i = 0; i < Sys.nLinkMax; i++)
                     {
                         if (config.GetParamInt("Int_LinkEnable", i) != 0)
                         {
-                            bool flag = false;
-                            if (sys.SubString(strTitle, 0, 7) == "Int_MUT" && config.GetParamInt("Int_LinkModMute", i) != 0) flag = true;
-                            if (sys.SubString(strTitle, 0, 7) == "Int_LVL" && config.GetParamInt("Int_LinkModGain", i) != 0) flag = true;
-                            if (sys.SubString(strTitle, 0, 7) == "Int_POL" && config.GetParamInt("Int_LinkModPol", i) != 0) flag = true;
-                            if (sys.SubString(strTitle, 0, 7) == "Int_DLY" && config.GetParamInt("Int_LinkModDelay", i) != 0) flag = true;
+                            bool bLink = false;
+                            if (sys.SubString(strTitle, 0, 7) == "Int_MUT" && config.GetParamInt("Int_LinkModMute", i) != 0) bLink = true;
+                            if (sys.SubString(strTitle, 0, 7) == "Int_LVL" && config.GetParamInt("Int_LinkModGain", i) != 0) bLink = true;
+                            if (sys.SubString(strTitle, 0, 7) == "Int_POL" && config.GetParamInt("Int_LinkModPol", i) != 0) bLink = true;
+                            if (sys.SubString(strTitle, 0, 7) == "Int_DLY" && config.GetParamInt("Int_LinkModDelay", i) != 0) bLink = true;
                             if (config.GetParamInt("Int_LinkModEQ", i) != 0 && (strTitle == "Int_EQT0" || strTitle == "Int_EQL0" ||
-                                strTitle == "Int_EQF0" || strTitle == "Int_EQB0" || strTitle == "Int_EQb0")) flag = true;
+                                strTitle == "Int_EQF0" || strTitle == "Int_EQB0" || strTitle == "Int_EQb0")) bLink = true;
                             if (config.GetParamInt("Int_LinkModGEQ", i) != 0 && (strTitle == "Int_EQL1" ||
-                                strTitle == "Int_EQb1")) flag = true;
-                            if (sys.SubString(strTitle, 0, 6) == "Int_XR" && config.GetParamInt("Int_LinkModXOver", i) != 0) flag = true;
-                            if (sys.SubString(strTitle, 0, 6) == "Int_CM" && config.GetParamInt("Int_LinkModComp", i) != 0) flag = true;
-                            if (sys.SubString(strTitle, 0, 6) == "Int_LM" && config.GetParamInt("Int_LinkModLimit", i) != 0) flag = true;
-                            if (sys.SubString(strTitle, 0, 7) == "Int_MIX" && config.GetParamInt("Int_LinkModMix", i) != 0) flag = true;
+                                strTitle == "Int_EQb1")) bLink = true;
+                            if (sys.SubString(strTitle, 0, 6) == "Int_XR" && config.GetParamInt("Int_LinkModXOver", i) != 0) bLink = true;
+                            if (sys.SubString(strTitle, 0, 6) == "Int_CM" && config.GetParamInt("Int_LinkModComp", i) != 0) bLink = true;
+                            if (sys.SubString(strTitle, 0, 6) == "Int_LM" && config.GetParamInt("Int_LinkModLimit", i) != 0) bLink = true;
+                            if (sys.SubString(strTitle, 0, 7) == "Int_MIX" && config.GetParamInt("Int_LinkModMix", i) != 0) bLink = true;
                             
                             // A group applies when it links the same side (input or output) as
                             // this parameter, or when it links whole devices.
-                            if (flag && (nIO == config.GetParamInt("Int_LinkIO", i) || config.GetParamInt("Int_LinkDevices", i) != 0))
+                            if (bLink && (nIO == config.GetParamInt("Int_LinkIO", i) || config.GetParamInt("Int_LinkDevices", i) != 0))
                             {
-                                flag = false;
-                                for (j = 0; j < 8; j++)
+                                bLink = false;
+                                for (j = 0; j < Sys.nLinkGrpMax; j++)
                                 {
                                     // Builds the member keys "Int_LinkDev1".."Int_LinkDev8" and
                                     // "Int_LinkCh1".."Int_LinkCh8". Stored values are 1-based, so
                                     // 0 becomes -1, and the range check below skips that member.
-                                    string strname = sys.SubString("Int_LinkDev1", 0, "Int_LinkDev1".Length - 1) + System.Convert.ToString(j + 1);
+                                    string strname = sys.SubString(Config.strLinkDev1, 0, Config.strLinkDev1.Length - 1) + System.Convert.ToString(j + 1);
                                     nChDev[j] = config.GetParamInt(strname, i) - 1;
-                                    strname = sys.SubString("Int_LinkCh1", 0, "Int_LinkCh1".Length - 1) + System.Convert.ToString(j + 1);
+                                    strname = sys.SubString(Config.strLinkCh1, 0, Config.strLinkCh1.Length - 1) + System.Convert.ToString(j + 1);
                                     // In a device link the channel is not read from the group;
                                     // every member device uses the source channel.
                                     if (config.GetParamInt("Int_LinkDevices", i) != 0) nChCh[j] = nCh;
                                     else nChCh[j] = config.GetParamInt(strname, i) - 1;
                                     // The change spreads only if the source device and channel is
                                     // itself a member of the group.
-                                    if (nDev == nChDev[j] && nCh == nChCh[j]) flag = true;
+                                    if (nDev == nChDev[j] && nCh == nChCh[j]) bLink = true;
                                 }
-                                if (flag)
+                                if (bLink)
                                 {
-                                    for (j = 0; j < 8; j++)
+                                    for (j = 0; j < Sys.nLinkGrpMax; j++)
                                     {
                                         if (nDev != nChDev[j] || nCh != nChCh[j])
                                         {
-                                            if (nChDev[j] >= 0 && nChDev[j] < 16 && nChCh[j] >= 0 && nChCh[j] < 8)
+                                            if (nChDev[j] >= 0 && nChDev[j] < Sys.nDevMax && nChCh[j] >= 0 && nChCh[j] < Sys.nChMax)
                                             {
                                                 // Linked copies are written directly rather than
                                                 // through DatSet. So they do not spread further
@@ -1362,15 +1362,15 @@ namespace XConsole
                 // slot is 3.
                 if (strTitle == "Int_EQB0" && dat[nDev, nIO, nCh].GetParamInt("Int_EQT0", nAux) == 3) nAlter = 1;
                 else nAlter = 0;
-                double _dmin1 = (double)mod[modIdx].GetParamDbl("Dbl_DataMin1", nAlter);
-                double _dmax1 = (double)mod[modIdx].GetParamDbl("Dbl_DataMax1", nAlter);
-                int _steps1 = (int)mod[modIdx].GetParamInt("Int_DataSteps1");
-                double _dmin2 = (double)mod[modIdx].GetParamDbl("Dbl_DataMin2", nAlter);
-                double _dmax2 = (double)mod[modIdx].GetParamDbl("Dbl_DataMax2", nAlter);
-                int _steps2 = (int)mod[modIdx].GetParamInt("Int_DataSteps2");
-                double _dmin3 = (double)mod[modIdx].GetParamDbl("Dbl_DataMin3", nAlter);
-                double _dmax3 = (double)mod[modIdx].GetParamDbl("Dbl_DataMax3", nAlter);
-                int _steps3 = (int)mod[modIdx].GetParamInt("Int_DataSteps3");
+                double _dmin1 = mod[modIdx].GetParamDbl("Dbl_DataMin1", nAlter);
+                double _dmax1 = mod[modIdx].GetParamDbl("Dbl_DataMax1", nAlter);
+                int _steps1 = mod[modIdx].GetParamInt("Int_DataSteps1");
+                double _dmin2 = mod[modIdx].GetParamDbl("Dbl_DataMin2", nAlter);
+                double _dmax2 = mod[modIdx].GetParamDbl("Dbl_DataMax2", nAlter);
+                int _steps2 = mod[modIdx].GetParamInt("Int_DataSteps2");
+                double _dmin3 = mod[modIdx].GetParamDbl("Dbl_DataMin3", nAlter);
+                double _dmax3 = mod[modIdx].GetParamDbl("Dbl_DataMax3", nAlter);
+                int _steps3 = mod[modIdx].GetParamInt("Int_DataSteps3");
                 for (i = 0; i < _steps1; i++)
                 {
                     // Example: section 1 runs from -10 to 0 in 11 steps. Entering -4.5 skips step
@@ -1442,7 +1442,7 @@ namespace XConsole
         public string ProgName(int nDev)
         {
             // Program numbers 30 and above have no name here and give "".
-            if (nProgNum[nDev] < 30) return strDevProgName[nDev, nProgNum[nDev]];
+            if (nProgNum[nDev] < Sys.nProgMax) return strDevProgName[nDev, nProgNum[nDev]];
             else return "";
         }
 
@@ -1464,7 +1464,7 @@ namespace XConsole
         /// </summary>
         public bool WndNew()
         {
-            if (nWndCount < 50)
+            if (nWndCount < Sys.nWndMax)
             {
                 wnd[nWndCount].Init(nWndCount);
                 wnd[nWndCount].SetLocation(new Point(300 + nWndCount * 8, 20 + nWndCount * 8));
@@ -1481,7 +1481,7 @@ namespace XConsole
         /// </summary>
         public void WndDelete(int nWndID)
         {
-            while (WndCtlCount(nWndID) > 0) CtlDelete(nWndID, (int)wnd[nWndID].nChildCtlID[0]);
+            while (WndCtlCount(nWndID) > 0) CtlDelete(nWndID, wnd[nWndID].nChildCtlID[0]);
             nWndCount--;
             for (int j = nWndID; j < nWndCount; j++)
             {
@@ -1494,7 +1494,7 @@ namespace XConsole
 
         public bool ModNew()
         {
-            if (nModCount < 100)
+            if (nModCount < Sys.nModMax)
             {
                 mod[nModCount].Init(nModCount);
                 nModCount++;
@@ -1580,7 +1580,7 @@ namespace XConsole
         /// </summary>
         public bool CtlNew(int nWndID, string strCtlType)
         {
-            if (CtlCount() < 1000)
+            if (CtlCount() < Sys.nCtlMax)
             {
                 ctl[CtlCount()].Init(CtlCount(), strCtlType);
                 wnd[nWndID].nChildCtlID.Add(CtlCount());
@@ -1604,7 +1604,7 @@ namespace XConsole
                 ctl[j].strParam.Clear();
                 for (int i = 0; i < ctl[j + 1].strParam.Count; i++) ctl[j].strParam.Add(ctl[j + 1].strParam[i]);
             }
-            // ArrayList.Remove compares the boxed ints by value. This must run before the
+            // List.Remove takes the first id equal to nCtlID. This must run before the
             // renumbering below; otherwise a renumbered id equal to nCtlID could be removed in its
             // place.
             wnd[nWndID].nChildCtlID.Remove(nCtlID);
@@ -1613,7 +1613,7 @@ namespace XConsole
             for (int j = 0; j < nWndCount; j++)
                 for (int i = 0; i < WndCtlCount(j); i++)
                 {
-                    if ((int)wnd[j].nChildCtlID[i] > nCtlID) wnd[j].nChildCtlID[i] = (int)wnd[j].nChildCtlID[i] - 1;
+                    if (wnd[j].nChildCtlID[i] > nCtlID) wnd[j].nChildCtlID[i] = wnd[j].nChildCtlID[i] - 1;
                 }
         }
 
