@@ -28,8 +28,8 @@ namespace XConsole
         private DatInfo datInfo = new DatInfo();
         public bool bPortSerial = true;
         private Socket portSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-        private byte[] nTx = new byte[0x7530];
-        private byte[] nRx = new byte[0x7530];
+        private byte[] nTx = new byte[Sys.nPortBufferCount];
+        private byte[] nRx = new byte[Sys.nPortBufferCount];
         private int nTxWrPtr = 0;
         private int nTxRdPtr = 0;
         private int nRxWrPtr = 0;
@@ -46,7 +46,7 @@ namespace XConsole
         public string strDevNameReg = "";
         public string strProgNameReg = "";
         public string strLockPasswordReg = "";
-        public int[] nLockKeyReg = new int[0x12];
+        public int[] nLockKeyReg = new int[Sys.nLockDevMax];
         public byte[] nIPAdr = new byte[4];
         private bool bSocketTrying = false;
         private int nTimerSocketRetry = 0;
@@ -64,7 +64,7 @@ namespace XConsole
         private int[] nMode = new int[2];
         private int[] nModeTime = new int[2];
         private int nBlock = 0;
-        private byte[] nFile = new byte[0x80000];
+        private byte[] nFile = new byte[nFileSize];
         private IContainer components;
         private System.Windows.Forms.Timer timer1;
         private System.Windows.Forms.Timer timer0;
@@ -75,14 +75,12 @@ namespace XConsole
             sys = _sys;
             parent = _parent;
             nDev = _nDev;
-            int index = 0;
-            for (; index < 2; index++)
+            for (int index = 0; index < 2; index++)
             {
                 nMode[index] = 0;
                 nModeTime[index] = 0;
             }
-            index = 0;
-            for (; index < 12; index++)
+            for (int index = 0; index < Sys.nProgNameLen; index++)
             {
                 strProgNameReg = strProgNameReg + ' ';
             }
@@ -117,7 +115,7 @@ namespace XConsole
             //
             // Port
             //
-            this.ClientSize = new Size(0x124, 0x111);
+            this.ClientSize = new Size(292, 273);
             this.Name = "Port";
             this.StartPosition = FormStartPosition.CenterParent;
             this.FormClosed += new FormClosedEventHandler(this.OnClose);
@@ -139,7 +137,7 @@ namespace XConsole
                     portSerial.Parity = Parity.None;
                     portSerial.StopBits = StopBits.Two;
                     portSerial.Handshake = Handshake.None;
-                    portSerial.ReadBufferSize = 0x1000;
+                    portSerial.ReadBufferSize = 4096;
                     portSerial.Open();
                     bConnect = true;
                     timer0.Start();
@@ -150,7 +148,7 @@ namespace XConsole
             if (index >= ports.Length)
             {
                 timer0.Stop();
-                DlgMsgBox box = new DlgMsgBox(msl.Get_Message(0x167, sys.Is_ch()) + strPort, "Error", Color.Red, 0);
+                DlgMsgBox box = new DlgMsgBox(msl.Get_Message(359, sys.Is_ch()) + strPort, "Error", Color.Red, 0);
                 box.ShowDialog();
                 return false;
             }
@@ -221,16 +219,16 @@ namespace XConsole
         {
             int index;
             int count = 0;
-            byte[] buffer = new byte[0x400];
+            byte[] buffer = new byte[Sys.nDevPortBufMax];
 
             if (this.bPortSerial)
             {
                 try
                 {
                     count = this.portSerial.BytesToRead;
-                    if (count > 0x400)
+                    if (count > Sys.nDevPortBufMax)
                     {
-                        count = 0x400;
+                        count = Sys.nDevPortBufMax;
                     }
                     if (count > 0)
                     {
@@ -247,9 +245,9 @@ namespace XConsole
                 try
                 {
                     count = this.portSocket.Available;
-                    if (count > 0x400)
+                    if (count > Sys.nDevPortBufMax)
                     {
-                        count = 0x400;
+                        count = Sys.nDevPortBufMax;
                     }
                     if (count > 0)
                     {
@@ -263,7 +261,7 @@ namespace XConsole
             }
 
             bool bOverflow = (this.nRxRdPtr != this.nRxWrPtr)
-                && ((this.nRxRdPtr >= this.nRxWrPtr) || (count >= ((this.nRxRdPtr + 0x7530) - this.nRxWrPtr)))
+                && ((this.nRxRdPtr >= this.nRxWrPtr) || (count >= ((this.nRxRdPtr + Sys.nPortBufferCount) - this.nRxWrPtr)))
                 && ((this.nRxRdPtr <= this.nRxWrPtr) || (count >= (this.nRxRdPtr - this.nRxWrPtr)));
             if (!bOverflow)
             {
@@ -272,7 +270,7 @@ namespace XConsole
                 {
                     this.nRx[this.nRxWrPtr] = buffer[index];
                     this.nRxWrPtr++;
-                    if (this.nRxWrPtr >= 0x7530)
+                    if (this.nRxWrPtr >= Sys.nPortBufferCount)
                     {
                         this.nRxWrPtr = 0;
                     }
@@ -286,15 +284,15 @@ namespace XConsole
             {
                 return (this.nRxWrPtr - this.nRxRdPtr);
             }
-            return ((this.nRxWrPtr + 0x7530) - this.nRxRdPtr);
+            return ((this.nRxWrPtr + Sys.nPortBufferCount) - this.nRxRdPtr);
         }
 
         private byte RxPeek(int nOffset)
         {
             int index = (this.nRxRdPtr + nOffset);
-            if (index >= 0x7530)
+            if (index >= Sys.nPortBufferCount)
             {
-                index -= 0x7530;
+                index -= Sys.nPortBufferCount;
             }
             return this.nRx[index];
         }
@@ -302,9 +300,9 @@ namespace XConsole
         private void RxEat(int nCount)
         {
             this.nRxRdPtr += nCount;
-            if (this.nRxRdPtr >= 0x7530)
+            if (this.nRxRdPtr >= Sys.nPortBufferCount)
             {
-                this.nRxRdPtr -= 0x7530;
+                this.nRxRdPtr -= Sys.nPortBufferCount;
             }
         }
 
@@ -326,35 +324,35 @@ namespace XConsole
             {
                 return (this.nTxWrPtr - this.nTxRdPtr);
             }
-            return ((this.nTxWrPtr + 0x7530) - this.nTxRdPtr);
+            return ((this.nTxWrPtr + Sys.nPortBufferCount) - this.nTxRdPtr);
         }
 
         private byte TxPeek(int nOffset)
         {
             int index = this.nTxRdPtr + nOffset;
-            if (index >= 0x7530)
+            if (index >= Sys.nPortBufferCount)
             {
-                index -= 0x7530;
+                index -= Sys.nPortBufferCount;
             }
             return this.nTx[index];
         }
 
         private void Tx(byte[] nBuf, int nOffset, int nSize)
         {
-            if ((nOffset + this.TxCount()) < 0x7530)
+            if ((nOffset + this.TxCount()) < Sys.nPortBufferCount)
             {
                 int index = this.nTxWrPtr + nOffset;
-                if (index >= 0x7530)
+                if (index >= Sys.nPortBufferCount)
                 {
-                    index -= 0x7530;
+                    index -= Sys.nPortBufferCount;
                 }
                 for (int d = 0; d < nSize; d++)
                 {
-                    if (((index != 0x752f) && ((index + 1) != this.nTxRdPtr)) ||
-                        ((index == 0x752f) && (this.nTxRdPtr != 0)))
+                    if (((index != Sys.nPortBufferCount - 1) && ((index + 1) != this.nTxRdPtr)) ||
+                        ((index == Sys.nPortBufferCount - 1) && (this.nTxRdPtr != 0)))
                     {
                         this.nTx[index++] = nBuf[d];
-                        if (index >= 0x7530)
+                        if (index >= Sys.nPortBufferCount)
                         {
                             index = 0;
                         }
@@ -367,14 +365,14 @@ namespace XConsole
         private void TxReplace(byte[] nBuf, int nOffset, int nSize)
         {
             int index = this.nTxRdPtr + nOffset;
-            if (index >= 0x7530)
+            if (index >= Sys.nPortBufferCount)
             {
-                index -= 0x7530;
+                index -= Sys.nPortBufferCount;
             }
             for (int i = 0; i < nSize; i++)
             {
                 this.nTx[index++] = nBuf[i];
-                if (index >= 0x7530)
+                if (index >= Sys.nPortBufferCount)
                 {
                     index = 0;
                 }
@@ -383,7 +381,7 @@ namespace XConsole
 
         private void PortTx(int nCount)
         {
-            if ((this.nTxRdPtr + nCount) < 0x7530)
+            if ((this.nTxRdPtr + nCount) < Sys.nPortBufferCount)
             {
                 if (this.bPortSerial)
                 {
@@ -404,13 +402,13 @@ namespace XConsole
                     }
                     catch
                     {
-                        this.parent.WndStatus(this.nDev, this.msl.Get_Message(0x16a, this.sys.Is_ch()));
+                        this.parent.WndStatus(this.nDev, this.msl.Get_Message(362, this.sys.Is_ch()));
                     }
                 }
             }
             else
             {
-                int count = 0x7530 - this.nTxRdPtr;
+                int count = Sys.nPortBufferCount - this.nTxRdPtr;
                 int size = nCount - count;
                 if (this.bPortSerial)
                 {
@@ -445,14 +443,14 @@ namespace XConsole
                     }
                     catch
                     {
-                        this.parent.WndStatus(this.nDev, this.msl.Get_Message(0x16a, this.sys.Is_ch()));
+                        this.parent.WndStatus(this.nDev, this.msl.Get_Message(362, this.sys.Is_ch()));
                     }
                 }
             }
             this.nTxRdPtr += nCount;
-            if (this.nTxRdPtr >= 0x7530)
+            if (this.nTxRdPtr >= Sys.nPortBufferCount)
             {
-                this.nTxRdPtr -= 0x7530;
+                this.nTxRdPtr -= Sys.nPortBufferCount;
             }
         }
 
@@ -471,7 +469,7 @@ namespace XConsole
                     return;
                 }
             }
-            byte[] buffer = new byte[0x3e8];
+            byte[] buffer = new byte[1000];
 
             int index = 0;
             while (index < str.Length)
@@ -485,7 +483,7 @@ namespace XConsole
             }
             catch
             {
-                this.parent.WndStatus(this.nDev, this.msl.Get_Message(0x16a, this.sys.Is_ch()));
+                this.parent.WndStatus(this.nDev, this.msl.Get_Message(362, this.sys.Is_ch()));
             }
         }
 
@@ -500,26 +498,26 @@ namespace XConsole
                 int pos = 0;
                 while (pos++ < this.TxCount())
                 {
-                    if (this.TxPeek(pos) == 1)
+                    if (this.TxPeek(pos) == Sys.nPortStartHeader)
                     {
                         start = pos;
                     }
-                    if (this.TxPeek(pos) == 2)
+                    if (this.TxPeek(pos) == Sys.nPortEndHeader)
                     {
-                        if (((pos - start) + 1 == nSize) && (this.TxPeek(start + 4) != 0x25))
+                        if (((pos - start) + 1 == nSize) && (this.TxPeek(start + 4) != '%'))
                         {
                             bool bSame = true;
                             for (i = 0; i < nSize; i++)
                             {
                                 value = nTxBuf[i];
-                                if (value < 0x20)
+                                if (value < ' ')
                                 {
-                                    if (value != 0x10)
+                                    if (value != Sys.nPortDatHeader)
                                     {
                                         bCompare = true;
                                     }
                                 }
-                                if ((value >= 0x10) && (value <= 0x1f))
+                                if ((value >= Sys.nPortDatHeader) && (value <= Sys.nPortProcHeader))
                                 {
                                     bCompare = false;
                                 }
@@ -635,8 +633,8 @@ namespace XConsole
             else
             {
                 this.WndStatus("Upload Failed");
-                DlgMsgBox box2 = new DlgMsgBox("Upload Failed", "Error", Color.Red, 0);
-                box2.ShowDialog();
+                DlgMsgBox box = new DlgMsgBox("Upload Failed", "Error", Color.Red, 0);
+                box.ShowDialog();
             }
             this.timer1.Stop();
         }
@@ -657,7 +655,7 @@ namespace XConsole
         {
             this.parent.SendAll(this.nDev, false);
             this.parent.SendClear();
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < Sys.nProgNameLen; i++)
             {
                 char ch;
                 if (i < this.doc.strDownloadPresetFileName.Length)
@@ -689,8 +687,8 @@ namespace XConsole
             else
             {
                 this.WndStatus("Download Failed");
-                DlgMsgBox box2 = new DlgMsgBox("Download Failed", "Error", Color.Red, 0);
-                box2.ShowDialog();
+                DlgMsgBox box = new DlgMsgBox("Download Failed", "Error", Color.Red, 0);
+                box.ShowDialog();
             }
             this.timer1.Stop();
         }
@@ -725,7 +723,7 @@ namespace XConsole
             {
                 if (input != null)
                 {
-                    ((IDisposable)input).Dispose();
+                    input.Dispose();
                 }
             }
             this.ModeSet(0, 0, 0);
@@ -744,8 +742,8 @@ namespace XConsole
             else
             {
                 this.WndStatus("Upgrade Failed. Please try again.");
-                DlgMsgBox box2 = new DlgMsgBox("Upgrade Failed. Please try again.", "Error", Color.Red, 0);
-                box2.ShowDialog();
+                DlgMsgBox box = new DlgMsgBox("Upgrade Failed. Please try again.", "Error", Color.Red, 0);
+                box.ShowDialog();
             }
             this.parent.RestartMsgBox();
             this.TxClr();
@@ -759,11 +757,11 @@ namespace XConsole
             this.nMode[nTimer] = _nMode;
             if (nTimer == 0)
             {
-                this.nModeTime[0] = (nSec * 0x3e8) / this.timer0.Interval;
+                this.nModeTime[0] = (nSec * 1000) / this.timer0.Interval;
             }
             else
             {
-                this.nModeTime[1] = (nSec * 0x3e8) / this.timer1.Interval;
+                this.nModeTime[1] = (nSec * 1000) / this.timer1.Interval;
             }
         }
 
@@ -785,7 +783,7 @@ namespace XConsole
             int nSub;
             int nValue;
             bool bSent = false;
-            int nTicksPerSec = 0x3e8 / this.timer0.Interval;
+            int nTicksPerSec = 1000 / this.timer0.Interval;
 
             if (!this.bPortSerial)
             {
@@ -923,7 +921,7 @@ namespace XConsole
                     this.bUpSyncRequired = true;
                     for (i = 0; i < 2; i++)
                     {
-                        for (j = 0; j < 8; j++)
+                        for (j = 0; j < Sys.nChMax; j++)
                         {
                             this.doc.DatSet("Int_MTR0", this.nDev, i, j, 0, 0, false, false);
                         }
@@ -937,7 +935,7 @@ namespace XConsole
                 i = 0;
                 for (; i < this.TxCount(); i++)
                 {
-                    if (this.TxPeek(i) == 2)
+                    if (this.TxPeek(i) == Sys.nPortEndHeader)
                     {
                         this.PortTx(i + 1);
                         this.bCommActive = false;
@@ -985,7 +983,7 @@ namespace XConsole
                 nLen = 0;
                 for (i = 0; i < this.RxCount(); i++)
                 {
-                    if (this.RxPeek(i) != 2)
+                    if (this.RxPeek(i) != Sys.nPortEndHeader)
                     {
                         continue;
                     }
@@ -996,7 +994,7 @@ namespace XConsole
                         this.WndStatus("Connection OK");
                     }
                     nLen = i + 1;
-                    if (this.RxPeek(0) == 1)
+                    if (this.RxPeek(0) == Sys.nPortStartHeader)
                     {
                         nSum = 0;
                         for (j = 0; j < (nLen - 2); j++)
@@ -1010,45 +1008,45 @@ namespace XConsole
                             while (nPos < nLen)
                             {
                                 nCode = this.RxPeek(nPos++);
-                                if ((nCode >= 3) && (nCode < 8))
+                                if ((nCode >= Sys.nPortCmdHeader) && (nCode < Sys.nPortTargetDevHeader))
                                 {
-                                    nDigits = (nCode - 3) + 4;
+                                    nDigits = (nCode - Sys.nPortCmdHeader) + 4;
                                     strMod = "";
                                     for (j = 0; j < nDigits; j++)
                                     {
                                         strMod = strMod + ((char)this.RxPeek(nPos++));
                                     }
                                 }
-                                else if (nCode == 9)
+                                else if (nCode == Sys.nPortTargetIOHeader)
                                 {
                                     buffer[0] = this.RxPeek(nPos++);
                                     nGroup = this.sys.ConvAscToNum(buffer, 0, 1);
                                 }
-                                else if (nCode == 10)
+                                else if (nCode == Sys.nPortTargetChHeader)
                                 {
                                     buffer[0] = this.RxPeek(nPos++);
                                     nCh = this.sys.ConvAscToNum(buffer, 0, 1);
                                 }
-                                else if (nCode == 11)
+                                else if (nCode == Sys.nPortTargetAuxHeader)
                                 {
                                     buffer[0] = this.RxPeek(nPos++);
                                     nIndex = this.sys.ConvAscToNum(buffer, 0, 1);
                                 }
-                                else if (nCode == 12)
+                                else if (nCode == Sys.nPortTargetColHeader)
                                 {
                                     buffer[0] = this.RxPeek(nPos++);
                                     nSub = this.sys.ConvAscToNum(buffer, 0, 1);
                                 }
-                                else if ((nCode >= 0x10) && (nCode < 0x1f))
+                                else if ((nCode >= Sys.nPortDatHeader) && (nCode < Sys.nPortProcHeader))
                                 {
-                                    nDigits = (nCode - 0x10) + 1;
+                                    nDigits = (nCode - Sys.nPortDatHeader) + 1;
                                     for (j = 0; j < nDigits; j++)
                                     {
                                         buffer[j] = this.RxPeek(nPos++);
                                     }
                                     nValue = this.sys.ConvAscToNum(buffer, 0, nDigits);
                                 }
-                                else if (nCode == 0x1f)
+                                else if (nCode == Sys.nPortProcHeader)
                                 {
                                     if (strMod == "%NV0")
                                     {
@@ -1139,7 +1137,7 @@ namespace XConsole
                                     }
                                     else if (strMod == "%LK0")
                                     {
-                                        if (nIndex < 0x12)
+                                        if (nIndex < Sys.nLockDevMax)
                                         {
                                             this.doc.nDevLock[this.nDev, nIndex] = nValue;
                                         }
@@ -1194,7 +1192,7 @@ namespace XConsole
                                         this.doc.DatSet(this.datInfo.GetTitleFromMod(strMod), this.nDev, nGroup, nCh, nIndex, nValue, false, false);
                                     }
                                 }
-                                else if (nCode == 2)
+                                else if (nCode == Sys.nPortEndHeader)
                                 {
                                     if (strMod == this.datInfo.GetModFromTitle("Int_MTR0"))
                                     {
@@ -1262,14 +1260,14 @@ namespace XConsole
                                     }
                                     else if (strMod == "%nI0")
                                     {
-                                        if (nValue <= 8)
+                                        if (nValue <= Sys.nChMax)
                                         {
                                             this.doc.nDevChInCount[this.nDev] = nValue;
                                         }
                                     }
                                     else if (strMod == "%nO0")
                                     {
-                                        if (nValue <= 8)
+                                        if (nValue <= Sys.nChMax)
                                         {
                                             this.doc.nDevChOutCount[this.nDev] = nValue;
                                         }
@@ -1285,7 +1283,7 @@ namespace XConsole
                                     }
                                     else if (strMod == "%LP0")
                                     {
-                                        this.doc.strDevMasterPassword = this.sys.StrShrink(this.sys.SubString(this.strLockPasswordReg, 0, 4));
+                                        this.doc.strDevMasterPassword = this.sys.StrShrink(this.sys.SubString(this.strLockPasswordReg, 0, Sys.nPasswordLen));
                                     }
                                     else if (strMod == "%NV0")
                                     {
@@ -1305,7 +1303,7 @@ namespace XConsole
                                     }
                                     else if (strMod == "%PN0")
                                     {
-                                        if (nCh < 30)
+                                        if (nCh < Sys.nProgMax)
                                         {
                                             this.doc.strDevProgName[this.nDev, nCh] = this.sys.StrSpaceConv(this.sys.StrShrink(this.strProgNameReg));
                                         }
@@ -1374,11 +1372,9 @@ namespace XConsole
                     else if (this.bUploadPass)
                     {
                         this.bUploadPass = false;
-                        Doc doc = this.doc;
-                        int nDev = this.nDev;
-                        doc.XmlDatSave(nDev, this.strUploadFolder + @"\Preset" + this.sys.NumToStr((double)(this.nLoadProg + 1), 2, 0) + "_" + FileNamePart(this.doc.strDevProgName[this.nDev, this.nLoadProg]) + ".xdat", true);
+                        this.doc.XmlDatSave(this.nDev, this.strUploadFolder + @"\Preset" + this.sys.NumToStr(this.nLoadProg + 1, 2, 0) + "_" + FileNamePart(this.doc.strDevProgName[this.nDev, this.nLoadProg]) + ".xdat", true);
                         this.nLoadProg++;
-                        if (this.nLoadProg >= 0x1e)
+                        if (this.nLoadProg >= Sys.nProgMax)
                         {
                             this.doc.XmlPackedDataSave(this.nDev, this.strPackedDataFile);
                             this.parent.Send(true, "%PU0", this.nDev, -1, -1, -1, -1, 0);
@@ -1428,7 +1424,7 @@ namespace XConsole
                     else if (this.bDownloadPass)
                     {
                         this.nLoadProg++;
-                        if (this.nLoadProg >= 30)
+                        if (this.nLoadProg >= Sys.nProgMax)
                         {
                             this.parent.Send(true, "%PD0", this.nDev, -1, -1, -1, -1, 0);
                             this.DownloadEnd(true);
