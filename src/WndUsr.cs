@@ -26,15 +26,15 @@ namespace XConsole
 		/// <summary>
 		/// Capacity is fixed at 500, so a window must not hold more controls than that.
 		/// </summary>
-		public ModCtl[] modCtl = new ModCtl[500];
+		public ModCtl[] modCtl = new ModCtl[Sys.nCtlMaxPerWnd];
 		public ContextMenu contextMenu = new ContextMenu();
 		/// <summary>
 		/// There are 20 items with handlers attached. Only as many as sys.strWndUsrMenu has are
 		/// added to the menu.
 		/// </summary>
 		public MenuItem[] menuItem = new MenuItem[20];
-		public Point[,] ptMixStart = new Point[8,8];
-		public Point[,] ptMixEnd = new Point[8,8];
+		public Point[,] ptMixStart = new Point[Sys.nChMax, Sys.nChMax];
+		public Point[,] ptMixEnd = new Point[Sys.nChMax, Sys.nChMax];
 		private bool bLoad = false;
 		private bool bGroupSelect = false;
 		private Point ptGroupSelect = new Point(0,0);
@@ -57,7 +57,7 @@ namespace XConsole
 			InitializeComponent();
 
 			parent = _parent;
-			MdiParent = (Form) _parent;
+			MdiParent = _parent;
 			nWndID = nID;
 			doc = _doc;
 			sys = _sys;
@@ -75,9 +75,9 @@ namespace XConsole
 				menuItem[i].Text = sys.strWndUsrMenu[i];
 				contextMenu.MenuItems.Add(menuItem[i]);
 			}
-			for (i = 0; i < 8; i++)
+			for (i = 0; i < Sys.nChMax; i++)
 			{
-				for (int j = 0; j < 8; j++)
+				for (int j = 0; j < Sys.nChMax; j++)
 				{
 					ptMixStart[i,j] = new Point(0,0);
 					ptMixEnd[i,j] = new Point(0,0);
@@ -115,15 +115,11 @@ namespace XConsole
 				nBorder = SystemInformation.FrameBorderSize.Width;
 				FormBorderStyle = FormBorderStyle.Sizable;
 			}
-			else
-			{
-			}
 			nTopHeight = SystemInformation.CaptionHeight;
-			Point pt = new Point(0,0);
 			// Rect_Window holds the client-area origin, so the form is moved up and left by the
 			// caption and border. With border 4 and caption 23, a stored (100,100) gives Location
 			// (96,73). OnMove and OnClosed add the same offset back.
-			pt = doc.wnd[nWndID].GetParamRect("Rect_Window").Location - new Size(nBorder, nTopHeight+nBorder);
+			Point pt = doc.wnd[nWndID].GetParamRect("Rect_Window").Location - new Size(nBorder, nTopHeight+nBorder);
 			// This clamps the position so a window stored near the top-left corner does not open
 			// with its caption off the screen.
 			if (pt.X < 0)
@@ -390,16 +386,16 @@ namespace XConsole
 		public bool ModLocked(string strMod, int nIO, int nAux)
 		{
 			bool bVal = false;
-			if (doc.nSecurityLevel < 2)
+			if (doc.nSecurityLevel < Sys.nSecurityMaster)
 			{
-				if ((nIO == 0 && doc.nDevLock[nDev,1] != 0) || (nIO == 1 && doc.nDevLock[nDev,7] != 0))
+				if ((nIO == 0 && doc.nDevLock[nDev, Sys.nLockDevInSignal] != 0) || (nIO == 1 && doc.nDevLock[nDev, Sys.nLockDevOutSignal] != 0))
 				{
 					if (strMod == "LVL0" || strMod == "POL0" || sys.SubString(strMod, 0, 3) == "DLY")
 					{
 						bVal = true;
 					}
 				}
-				if ((nIO == 0 && doc.nDevLock[nDev,2] != 0) || (nIO == 1 && doc.nDevLock[nDev,8] != 0))
+				if ((nIO == 0 && doc.nDevLock[nDev, Sys.nLockDevInEQ] != 0) || (nIO == 1 && doc.nDevLock[nDev, Sys.nLockDevOutEQ] != 0))
 				{
 					// The fourth character of the module name selects the EQ bank, for example
 					// "EQL0" versus "EQL1".
@@ -408,21 +404,21 @@ namespace XConsole
 						bVal = true;
 					}
 				}
-				if (nIO == 0 && doc.nDevLock[nDev,3] != 0)
+				if (nIO == 0 && doc.nDevLock[nDev, Sys.nLockDevInGEQ] != 0)
 				{
 					if (sys.SubString(strMod, 0, 2) == "EQ" && sys.SubString(strMod, 3, 1) == "1")
 					{
 						bVal = true;
 					}
 				}
-				if ((nIO == 0 && doc.nDevLock[nDev,4] != 0) || (nIO == 1 && doc.nDevLock[nDev,9] != 0))
+				if ((nIO == 0 && doc.nDevLock[nDev, Sys.nLockDevInXOver] != 0) || (nIO == 1 && doc.nDevLock[nDev, Sys.nLockDevOutXOver] != 0))
 				{
 					if (sys.SubString(strMod, 0, 2) == "XR" || sys.SubString(strMod, 0, 2) == "XF")
 					{
 						bVal = true;
 					}
 				}
-				if (nIO == 0 && doc.nDevLock[nDev,5] != 0)
+				if (nIO == 0 && doc.nDevLock[nDev, Sys.nLockDevInComp] != 0)
 				{
 					// With aux 1, the MTR0 meter falls under the same lock as the CM or LM module.
 					if (sys.SubString(strMod, 0, 2) == "CM" ||
@@ -431,7 +427,7 @@ namespace XConsole
 						bVal = true;
 					}
 				}
-				if (nIO == 1 && doc.nDevLock[nDev,11] != 0)
+				if (nIO == 1 && doc.nDevLock[nDev, Sys.nLockDevOutLimit] != 0)
 				{
 					if (sys.SubString(strMod, 0, 2) == "LM" ||
 						(nAux == 1 && strMod == "MTR0"))
@@ -439,21 +435,21 @@ namespace XConsole
 						bVal = true;
 					}
 				}
-				if (nIO == 1 && doc.nDevLock[nDev,12] != 0)
+				if (nIO == 1 && doc.nDevLock[nDev, Sys.nLockDevOutMix] != 0)
 				{
 					if (strMod == "MIX0")
 					{
 						bVal = true;
 					}
 				}
-				if ((nIO == 0 && doc.nDevLock[nDev,6] != 0) || (nIO == 1 && doc.nDevLock[nDev,13] != 0))
+				if ((nIO == 0 && doc.nDevLock[nDev, Sys.nLockDevInName] != 0) || (nIO == 1 && doc.nDevLock[nDev, Sys.nLockDevOutName] != 0))
 				{
 					if (strMod == "NCH0")
 					{
 						bVal = true;
 					}
 				}
-				if (doc.nDevLock[nDev,17] != 0)
+				if (doc.nDevLock[nDev, Sys.nLockDevMute] != 0)
 				{
 					if (strMod == "MUT0")
 					{
@@ -498,7 +494,7 @@ namespace XConsole
 				// The control starts out visible in setup mode, when it has no module, or when its
 				// data exists. DatGet returns -10000 for data the device does not have. The rules
 				// below can still hide it, in setup mode as well.
-				if (doc.bSetup || strMod == "" || doc.DatGet(datInfo.GetTitleFromMod(strMod),modCtl[i].nDev, modCtl[i].nIO, modCtl[i].nCh, modCtl[i].nAux) != -10000)
+				if (doc.bSetup || strMod == "" || doc.DatGet(datInfo.GetTitleFromMod(strMod),modCtl[i].nDev, modCtl[i].nIO, modCtl[i].nCh, modCtl[i].nAux) != Sys.nError)
 				{
 					bVal = true;
 				}
@@ -529,7 +525,6 @@ namespace XConsole
 					{
 						bVal = false;
 					}
-					bool bTwo = false;
 					// Crossover modules starting with XF and FIR setup need at least 4 inputs.
 					if (doc.nDevChInCount[nDev] < 4)
 					{
@@ -560,9 +555,9 @@ namespace XConsole
 				{
 					bVal = false;
 				}
-				if (doc.nSecurityLevel < 2)
+				if (doc.nSecurityLevel < Sys.nSecurityMaster)
 				{
-					if (modCtl[i].nIO == 1 && doc.nDevLock[nDev,12] != 0 && strName == "%V_MIXNUM")
+					if (modCtl[i].nIO == 1 && doc.nDevLock[nDev, Sys.nLockDevOutMix] != 0 && strName == "%V_MIXNUM")
 					{
 						bVal = false;
 					}
@@ -594,7 +589,7 @@ namespace XConsole
 		
 		}
 
-		public void WndUpate(int io, int ch)
+		public void WndUpdate(int io, int ch)
 		{
 			string strID = doc.wnd[nWndID].GetParamStr("Str_ID");
 			parent.WndShow(strID, nDev, io, ch, 1, false);
@@ -687,7 +682,7 @@ namespace XConsole
 								k = 0;
 								// This counts PEQ bands that are not bypassed and have a nonzero
 								// level, and shows the count followed by message 138.
-								for (i = 0; i < 8; i++)
+								for (i = 0; i < Sys.nPEQBandMax; i++)
 								{
 									if (doc.DatGet("Int_EQb0", nDev, nIO, nCh, i) == 0 &&
 										doc.DatGetUsr("Int_EQL0", nDev, nIO, nCh, i) != 0)
@@ -704,7 +699,7 @@ namespace XConsole
 							{
 								j = 0;
 								k = 0;
-								for (i = 0; i < 31; i++)
+								for (i = 0; i < Sys.nGEQBandMax; i++)
 								{
 									// The GEQ bypass is a single flag at aux 0, so it gates all 31
 									// bands together.
@@ -831,8 +826,8 @@ namespace XConsole
 							// The stored value maps to a bandwidth of N = (nDat + 2) / 100
 							// octaves, and Q = 2^(N/2) / (2^N − 1). For example, nDat = 98 gives N
 							// = 1 and Q = √2 / 1 ≈ 1.414.
-							x = System.Math.Pow(2, (((double)nDat+2)/200.0));
-							x = x / (System.Math.Pow(2,(((double)nDat+2)/100.0))-1.0);
+							x = System.Math.Pow(2, ((nDat+2)/200.0));
+							x = x / (System.Math.Pow(2,((nDat+2)/100.0))-1.0);
 							str = "Q=" + sys.NumToStr(x, 3);
 						}
 					}
@@ -885,7 +880,7 @@ namespace XConsole
 					if (strMod == "Int_MUT0" & nCtlID == 178)
 						str = msl.Get_Message(273, sys.Is_ch());
 					else
-						str = str = msl.Get_Message(273, sys.Is_ch());
+						str = msl.Get_Message(273, sys.Is_ch());
 				}
 				// Gain
 				if (str == "Gain")
@@ -1147,7 +1142,7 @@ namespace XConsole
 					{
 						for (int k = 0 ; k < doc.WndCtlCount(j); k++ )
 						{
-							if (doc.nSecurityLevel < 2)
+							if (doc.nSecurityLevel < Sys.nSecurityMaster)
 							{
 								if (strChildID == doc.ctl[doc.wnd[j].nChildCtlID[k]].GetParamStr("Str_ChildID"))
 								{
@@ -1200,7 +1195,7 @@ namespace XConsole
 									// This resets all 8 PEQ bands to the fixed level, frequency,
 									// bandwidth and unbypassed values below, after the user
 									// confirms.
-									for (i = 0; i < 8; i++)
+									for (i = 0; i < Sys.nPEQBandMax; i++)
 									{
 										doc.DatSet("Int_EQL0",nDev,nIO,nCh,i,120);
 										doc.DatSet("Int_EQF0",nDev,nIO,nCh,i,980);
@@ -1216,7 +1211,7 @@ namespace XConsole
 								{
 									// This resets all 31 GEQ bands to level 120 and clears the one
 									// shared bypass flag.
-									for (i = 0; i < 31; i++)
+									for (i = 0; i < Sys.nGEQBandMax; i++)
 									{
 										doc.DatSet("Int_EQL1",nDev,nIO,nCh,i,120);
 									}
@@ -1316,23 +1311,23 @@ namespace XConsole
 										}
 										else if (dlg.nOption == 1)	// File Download
 										{
-											DlgMsgBox dlg2 = new DlgMsgBox(msl.Get_Message( 336 , sys.Is_ch()), "Confirm", Color.Blue, 1);
-											if (dlg2.ShowDialog() == DialogResult.OK)
+											DlgMsgBox dlgMsgBox = new DlgMsgBox(msl.Get_Message( 336 , sys.Is_ch()), "Confirm", Color.Blue, 1);
+											if (dlgMsgBox.ShowDialog() == DialogResult.OK)
 											{
-												OpenFileDialog dlg3 = new OpenFileDialog();
-												dlg3.Filter = "Packed Data files (*.xpdt)|*.xpdt";
-												if (dlg3.ShowDialog() == DialogResult.OK)
+												OpenFileDialog dlgOpen = new OpenFileDialog();
+												dlgOpen.Filter = "Packed Data files (*.xpdt)|*.xpdt";
+												if (dlgOpen.ShowDialog() == DialogResult.OK)
 												{
-													parent.port[nDev].Download(dlg3.FileName);
+													parent.port[nDev].Download(dlgOpen.FileName);
 												}
 											}
 										}
 										else if (dlg.nOption == 2)	// Partial Save
 										{
-											DlgSetupPartialSave dlg4 = new DlgSetupPartialSave(doc, sys, nDev);
-											if (dlg4.ShowDialog() == DialogResult.OK)
+											DlgSetupPartialSave dlgPartialSave = new DlgSetupPartialSave(doc, sys, nDev);
+											if (dlgPartialSave.ShowDialog() == DialogResult.OK)
 											{
-												if (dlg4.checkBoxAll.Checked)
+												if (dlgPartialSave.checkBoxAll.Checked)
 												{
 													doc.XmlDatSave(nDev, "", true);
 												}
@@ -1344,14 +1339,14 @@ namespace XConsole
 										}
 										else if (dlg.nOption == 3)	// File Upload
 										{
-											DlgMsgBox dlg5 = new DlgMsgBox(msl.Get_Message( 339 , sys.Is_ch()), "Confirm", Color.Blue, 1);
-											if (dlg5.ShowDialog() == DialogResult.OK)
+											DlgMsgBox dlgMsgBox = new DlgMsgBox(msl.Get_Message( 339 , sys.Is_ch()), "Confirm", Color.Blue, 1);
+											if (dlgMsgBox.ShowDialog() == DialogResult.OK)
 											{
-												SaveFileDialog dlg6 = new SaveFileDialog();
-												dlg6.Filter = "Packed Data files (*.xpdt)|*.xpdt";
-												if (dlg6.ShowDialog() == DialogResult.OK)
+												SaveFileDialog dlgSave = new SaveFileDialog();
+												dlgSave.Filter = "Packed Data files (*.xpdt)|*.xpdt";
+												if (dlgSave.ShowDialog() == DialogResult.OK)
 												{
-													parent.port[nDev].Upload(dlg6.FileName);
+													parent.port[nDev].Upload(dlgSave.FileName);
 												}
 											}
 										}
@@ -1365,8 +1360,7 @@ namespace XConsole
 											// characters. Each character is sent on its own before
 											// the store command, so the device holds the name when
 											// storing.
-											string strEncoded = sys.StrEncode(dlg.textBoxName.Text, 12);
-											for (i = 0; i < 12; i++)
+											for (i = 0; i < Sys.nProgNameLen; i++)
 											{
 												char ch;
 												if (i < dlg.textBoxName.Text.Length) ch = dlg.textBoxName.Text[i]; else ch = ' ';
@@ -1506,7 +1500,7 @@ namespace XConsole
 
 											// The OEM preset number is changed only at security
 											// level 3.
-											if (doc.nSecurityLevel == 3)
+											if (doc.nSecurityLevel == Sys.nSecurityFactory)
 											{
 												doc.nDevOemProgNum[nDev] = dlg.comboBoxPresets.SelectedIndex;
 												parent.Send(true, "%PO0", nDev, -1, -1, -1, -1, doc.nDevOemProgNum[nDev]);
@@ -1692,7 +1686,7 @@ namespace XConsole
 				dlg.comboBoxMod.Text = ctl.GetParamStr("Str_Module");
 
 				dlg.comboBoxDev.Items.Add("Generic");
-				for (i = 0; i < 16; i++)
+				for (i = 0; i < Sys.nDevMax; i++)
 				{
 					dlg.comboBoxDev.Items.Add("Dev" + sys.NumToStr(i+1));
 				}
@@ -1702,7 +1696,7 @@ namespace XConsole
 				dlg.comboBoxIO.Items.Add("Out");
 
 				dlg.comboBoxCh.Items.Add("Generic");
-				for (i = 0; i < 8; i++)
+				for (i = 0; i < Sys.nChMax; i++)
 				{
 					dlg.comboBoxCh.Items.Add(sys.NumToStr(i+1));
 				}
@@ -1939,7 +1933,7 @@ namespace XConsole
 			format.LineAlignment = StringAlignment.Center;
 
 			// %Strings
-			string[] strTitle = new string[10];
+			string[] strTitle;
 			string str = doc.wnd[nWndID].GetParamStr("Str_Name");
 			int i;
 			string s;
@@ -1994,10 +1988,7 @@ namespace XConsole
 			{
 				if (doc.wnd[nWndID].GetParamStr("Str_ID") == "%WndDev")
 				{
-					if (doc.wnd[nWndID].GetParamStr("Str_ID") == "%WndDev")
-					{
-						str = str + " - " + doc.strDevName[nDev];
-					}
+					str = str + " - " + doc.strDevName[nDev];
 					if (doc.bProg[nDev])
 					{
 						str = str + "  Preset " + sys.NumToStr(doc.nProgNum[nDev]+1);
@@ -2009,8 +2000,7 @@ namespace XConsole
 						str = str + "  File: " + doc.strFileName[nDev];
 					}
 					str += " [";
-					bool bLock = true;
-					if (bLock) str = str + "Firmware v" + doc.strDevVer + "]";
+					str = str + "Firmware v" + doc.strDevVer + "]";
 				}
 			}
 
@@ -2075,7 +2065,6 @@ namespace XConsole
 				{
 					// Recalc Rect
 					rectGroupSelect = new Rectangle(System.Math.Min(e.X, ptGroupSelect.X), System.Math.Min(e.Y, ptGroupSelect.Y), System.Math.Abs(ptGroupSelect.X - e.X), System.Math.Abs(ptGroupSelect.Y - e.Y));
-					Point ptMove = new Point(e.X - ptGroupMove.X, e.Y - ptGroupMove.Y);
 					ptGroupMove.X = e.X;
 					ptGroupMove.Y = e.Y;
 
@@ -2140,9 +2129,9 @@ namespace XConsole
 		{
 			// The window position is stored in client coordinates, the reverse of the
 			// constructor's offset.
-			Rectangle pt = doc.wnd[nWndID].GetParamRect("Rect_Window");
-			pt.Location = Location + new Size(nBorder, nTopHeight + nBorder);
-			doc.wnd[nWndID].SetParamRect("Rect_Window", pt);
+			Rectangle rect = doc.wnd[nWndID].GetParamRect("Rect_Window");
+			rect.Location = Location + new Size(nBorder, nTopHeight + nBorder);
+			doc.wnd[nWndID].SetParamRect("Rect_Window", rect);
 			parent.WndClosed(doc.wnd[nWndID].GetParamStr("Str_ID"));
 			parent.WndDatUpdateAll();
 			// Closing a channel window reopens the device window for the same target.
@@ -2182,7 +2171,7 @@ namespace XConsole
 				DlgSetupUsrWnd dlg = new DlgSetupUsrWnd(this, doc, sys);
 
 				dlg.comboBoxDev.Items.Add("Generic");
-				for (i = 0; i < 16; i++)
+				for (i = 0; i < Sys.nDevMax; i++)
 				{
 					dlg.comboBoxDev.Items.Add("Dev" + sys.NumToStr(i+1));
 				}
@@ -2192,7 +2181,7 @@ namespace XConsole
 				dlg.comboBoxOut.Items.Add("Out");
 
 				dlg.comboBoxCh.Items.Add("Generic");
-				for (i = 0; i < 8; i++)
+				for (i = 0; i < Sys.nChMax; i++)
 				{
 					dlg.comboBoxCh.Items.Add(sys.NumToStr(i+1));
 				}
