@@ -119,11 +119,11 @@ public class DlgAbout : System.Windows.Forms.Form
 		if (doc.bPortConnect)
 		{
 			string	strTemp;
-			strTemp	= sys.StrEncode(doc.strDevMasterPassword,4);
+			strTemp	= sys.StrEncode(doc.strDevMasterPassword, Sys.nPasswordLen);
 
 			// The coded password is appended only when StrEncode returns exactly four characters.
 			// Any other length, or no connection, shows the bare version.
-			if (strTemp.Length == 4)
+			if (strTemp.Length == Sys.nPasswordLen)
 			{
 				str	= " (";
 				str	= str + sys.NumToHex(strTemp[0],0);
@@ -141,9 +141,9 @@ public class DlgAbout : System.Windows.Forms.Form
 		}
 
 		// This overrides the designer title set in InitializeComponent.
-		this.Text	= "About DSP";
+		this.Text	= "About " + Sys.strApp;
 
-		textBox.Text = "DSP Version 9.06" + str;
+		textBox.Text = Sys.strApp + " Version " + Sys.strAppVersion + str;
   
 		timer.Start();
 	}

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using XConsole;
 
 namespace XConsole
 {
@@ -29,7 +28,7 @@ namespace XConsole
             textBoxName.Text = doc.strDevName[nDev];
             int i;
             // Shows numbers 1..16, so index nDev displays as nDev + 1.
-            for (i = 0; i < 16; i++)
+            for (i = 0; i < Sys.nDevMax; i++)
                 comboBoxDevNum.Items.Add(i + 1);
             comboBoxDevNum.SelectedIndex = nDev;
             textBoxIP1.Text = sys.NumToStr(doc.nDevIP[0]);
@@ -56,15 +55,15 @@ namespace XConsole
             textBoxMac.Text += " ";
             textBoxMac.Text += sys.NumToHex(nDev, 1);
             textBoxMac.Text += sys.NumToHex(nDev, 0);
-            for (i = 0; i < 30; i++)
+            for (i = 0; i < Sys.nProgMax; i++)
                 comboBoxPresets.Items.Add(i);
             // A stored preset of 30 or more selects preset 0.
-            if (doc.nDevOemProgNum[nDev] < 30)
+            if (doc.nDevOemProgNum[nDev] < Sys.nProgMax)
                 comboBoxPresets.SelectedIndex = doc.nDevOemProgNum[nDev];
             else
                 comboBoxPresets.SelectedIndex = 0;
             // The preset list is filled at every level but shown only at security level 3.
-            if (doc.nSecurityLevel != 3)
+            if (doc.nSecurityLevel != Sys.nSecurityFactory)
             {
                 labelPresets.Visible = false;
                 comboBoxPresets.Visible = false;
@@ -89,32 +88,32 @@ namespace XConsole
         /// </summary>
         private void OnOK(object sender, EventArgs e)
         {
-            bool b_flag = true;
+            bool bValid = true;
             if (sys.StrToInt32(textBoxIP1.Text) > 255)
-                b_flag = false;
+                bValid = false;
             if (sys.StrToInt32(textBoxIP2.Text) > 255)
-                b_flag = false;
+                bValid = false;
             if (sys.StrToInt32(textBoxIP3.Text) > 255)
-                b_flag = false;
+                bValid = false;
             if (sys.StrToInt32(textBoxIP4.Text) > 255)
-                b_flag = false;
+                bValid = false;
             if (sys.StrToInt32(textBoxGateway1.Text) > 255)
-                b_flag = false;
+                bValid = false;
             if (sys.StrToInt32(textBoxGateway2.Text) > 255)
-                b_flag = false;
+                bValid = false;
             if (sys.StrToInt32(textBoxGateway3.Text) > 255)
-                b_flag = false;
+                bValid = false;
             if (sys.StrToInt32(textBoxGateway4.Text) > 255)
-                b_flag = false;
+                bValid = false;
             if (sys.StrToInt32(textBoxSubnet1.Text) > 255)
-                b_flag = false;
+                bValid = false;
             if (sys.StrToInt32(textBoxSubnet2.Text) > 255)
-                b_flag = false;
+                bValid = false;
             if (sys.StrToInt32(textBoxSubnet3.Text) > 255)
-                b_flag = false;
+                bValid = false;
             if (sys.StrToInt32(textBoxSubnet4.Text) > 255)
-                b_flag = false;
-            if (!b_flag)
+                bValid = false;
+            if (!bValid)
             {
                 DlgMsgBox msgbox = new DlgMsgBox(msl.Get_Message(343, sys.Is_ch()), "Error", Color.Red, 0);
                 msgbox.ShowDialog();
