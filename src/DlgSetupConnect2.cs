@@ -24,16 +24,16 @@ namespace XConsole {
         /// Holds the selected list index, which is the port number minus one. Load throws unless
         /// every entry is within 0..255.
         /// </summary>
-        public int [] nPort = new int [16];
-        public int [, ] nIP = new int [16, 4];
-        public bool [] bOnline = new bool [16];
-        private CheckButton [] butDevice = new CheckButton [16];
+        public int [] nPort = new int [Sys.nDevMax];
+        public int [, ] nIP = new int [Sys.nDevMax, 4];
+        public bool [] bOnline = new bool [Sys.nDevMax];
+        private CheckButton [] butDevice = new CheckButton [Sys.nDevMax];
         private radioButton radioPort = new radioButton ();
         private radioButton radioNet = new radioButton ();
         private System.Windows.Forms.ComboBox [] comPort =
-            new System.Windows.Forms.ComboBox [16];
+            new System.Windows.Forms.ComboBox [Sys.nDevMax];
         private System.Windows.Forms.ComboBox [, ] comNet =
-            new System.Windows.Forms.ComboBox [16, 4];
+            new System.Windows.Forms.ComboBox [Sys.nDevMax, 4];
         /// <summary>
         /// KeyDown sets this and the following KeyPress reads it, because for one keystroke KeyDown
         /// always fires first.
@@ -44,7 +44,7 @@ namespace XConsole {
         /// Indexed by port number minus one. All 256 ports are listed either way; unavailable ones
         /// are only labelled.
         /// </summary>
-        public bool [] bComPortAvailable = new bool [256];
+        public bool [] bComPortAvailable = new bool [Sys.nCommPortMax];
         /// <summary>
         /// Load treats 0 as port and any other value as Ethernet. RadioUpdate writes back only 0 or
         /// 1.
@@ -253,7 +253,7 @@ namespace XConsole {
         /// </summary>
         private void DlgSetupConnect2_Load (object sender, EventArgs e) {
             for (int i = 0; i < comPort.Length; i++) {
-                for (int j = 0; j < 256; j++) {
+                for (int j = 0; j < Sys.nCommPortMax; j++) {
                     if (bComPortAvailable [j])
                         comPort [i].Items.Add (sys.NumToStr (j + 1));
                     else

@@ -16,7 +16,7 @@ namespace XConsole
         private System.Windows.Forms.Label labelType;
         private System.Windows.Forms.Label labelPhantom;
         private System.Windows.Forms.Label labelGain;
-        private System.Windows.Forms.Label[] labelIn = new System.Windows.Forms.Label[8];
+        private System.Windows.Forms.Label[] labelIn = new System.Windows.Forms.Label[Sys.nChMax];
         /// <summary>
         /// Index 0 is line, 1 is mic.
         /// </summary>
@@ -140,7 +140,7 @@ namespace XConsole
             // 
             // labelIn[0..7], comboBoxType1..8, checkBoxPhantom1..8, comboBoxGain1..8: one row per input
             // 
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Sys.nChMax; i++)
             {
                 this.labelIn[i] = new System.Windows.Forms.Label();
                 this.labelIn[i].AutoSize = true;
@@ -238,7 +238,7 @@ namespace XConsole
         {
             int i, n;
             int nMax = doc.ModDatMax(nDev, "MIC0");
-            for (i = 0; i < 8; i++)
+            for (i = 0; i < Sys.nChMax; i++)
             {
                 comboBoxType[i].SelectedIndex = doc.bDevMicEnable[nDev, i] ? 1 : 0;
                 checkBoxPhantom[i].Checked = doc.bDevMicPhantom[nDev, i];
@@ -256,7 +256,7 @@ namespace XConsole
                     comboBoxGain[i].Visible = false;
                 }
             }
-            int nShrink = (comboBoxType2.Top - comboBoxType1.Top) * (8 - Math.Min(8, doc.nDevChInCount[nDev]));
+            int nShrink = (comboBoxType2.Top - comboBoxType1.Top) * (Sys.nChMax - Math.Min(Sys.nChMax, doc.nDevChInCount[nDev]));
             groupBoxMic.Height -= nShrink;
             buttonOK.Top -= nShrink;
             buttonCancel.Top -= nShrink;

@@ -269,12 +269,12 @@ namespace XConsole
         private void OnLoad(object sender, System.EventArgs e)
         {
             int i;
-            for (i = 0; i < 30; i++)
+            for (i = 0; i < Sys.nProgMax; i++)
             {
                 comboBoxNum.Items.Add(sys.NumToStr(i + 1) + " " + doc.strDevProgName[nDev, i]);
             }
             // A current preset of 30 or more selects preset 1.
-            if (doc.nProgNum[nDev] < 30)
+            if (doc.nProgNum[nDev] < Sys.nProgMax)
                 comboBoxNum.SelectedIndex = doc.nProgNum[nDev];
             else
                 comboBoxNum.SelectedIndex = 0;

@@ -84,7 +84,7 @@ namespace XConsole
             // 
             CheckBox[] checkBoxPlot = { checkBoxPlot1, checkBoxPlot2, checkBoxPlot3, checkBoxPlot4,
                                         checkBoxPlot5, checkBoxPlot6, checkBoxPlot7, checkBoxPlot8 };
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Sys.nChMax; i++)
             {
                 checkBoxPlot[i].AutoSize = true;
                 checkBoxPlot[i].Location = new System.Drawing.Point(16 + (i / 4) * 90, 24 + (i % 4) * 22);

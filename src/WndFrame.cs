@@ -27,8 +27,8 @@ namespace XConsole
 		/// One per window of the document, each non-null below doc.nWndCount. A closed window is
 		/// disposed, so it is built anew.
 		/// </summary>
-		public WndUsr[] wndUsr = new WndUsr[50];
-		public Port[] port = new Port[16];
+		public WndUsr[] wndUsr = new WndUsr[Sys.nWndMax];
+		public Port[] port = new Port[Sys.nDevMax];
 		/// <summary>
 		/// Groups gathered by SendAdd: module names and their io, ch, aux, col and value.
 		/// </summary>
@@ -39,7 +39,7 @@ namespace XConsole
 		/// <summary>
 		/// Name characters of a preset, kept by ProgName and sent by ProgStore before the store.
 		/// </summary>
-		private int[,] nProgNameCode = new int[16, Sys.nProgNameLen];
+		private int[,] nProgNameCode = new int[Sys.nDevMax, Sys.nProgNameLen];
 		/// <summary>
 		/// Set while all windows close, so that a closing channel window does not reopen the
 		/// device window.
@@ -99,7 +99,7 @@ namespace XConsole
 			doc.XmlModulesOpen();
 			doc.XmlConfigOpen(true);
 			doc.XmlCADOpen(true);
-			for (dev = 0; dev < 16; dev++)
+			for (dev = 0; dev < Sys.nDevMax; dev++)
 			{
 				doc.XmlDatOpen(dev, true, "");
 			}
@@ -109,11 +109,11 @@ namespace XConsole
 			// Ports: the devices marked online, over Ethernet (type 1) or a serial port
 			//
 			bool bOpen = false;
-			for (dev = 0; dev < 16; dev++)
+			for (dev = 0; dev < Sys.nDevMax; dev++)
 			{
 				port[dev] = new Port(this, doc, sys, dev);
 			}
-			for (dev = 0; dev < 16; dev++)
+			for (dev = 0; dev < Sys.nDevMax; dev++)
 			{
 				if (doc.config.GetParamInt(Config.strCommOnline, dev) != 0)
 				{
@@ -875,7 +875,7 @@ namespace XConsole
 			{
 				str += msl.Get_Message(54, sys.Is_ch());
 			}
-			for (int dev = 0; dev < 16; dev++)
+			for (int dev = 0; dev < Sys.nDevMax; dev++)
 			{
 				if (doc.strStatus[dev] != null && doc.strStatus[dev] != "")
 				{
@@ -911,7 +911,7 @@ namespace XConsole
 		/// </summary>
 		private void OnTimer(object sender, EventArgs e)
 		{
-			for (int dev = 0; dev < 16; dev++)
+			for (int dev = 0; dev < Sys.nDevMax; dev++)
 			{
 				if (port[dev].bConnect && !port[dev].bCommError)
 				{
@@ -952,8 +952,8 @@ namespace XConsole
 				}
 				else
 				{
-					DlgMsgBox dlg2 = new DlgMsgBox(msl.Get_Message(43, sys.Is_ch()), "Error", Color.Red, 0);
-					dlg2.ShowDialog();
+					DlgMsgBox dlgMsgBox = new DlgMsgBox(msl.Get_Message(43, sys.Is_ch()), "Error", Color.Red, 0);
+					dlgMsgBox.ShowDialog();
 					return;
 				}
 				WndRebuild();
@@ -986,7 +986,7 @@ namespace XConsole
 					}
 				}
 			}
-			for (i = 0; i < 16; i++)
+			for (i = 0; i < Sys.nDevMax; i++)
 			{
 				dlg.nPort[i] = doc.config.GetParamInt(Config.strCommPort, i);
 				dlg.bOnline[i] = doc.config.GetParamInt(Config.strCommOnline, i) != 0;
@@ -998,7 +998,7 @@ namespace XConsole
 			dlg.nType = doc.config.GetParamInt(Config.strCommType);
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
-				for (i = 0; i < 16; i++)
+				for (i = 0; i < Sys.nDevMax; i++)
 				{
 					doc.config.SetParamInt(Config.strCommPort, dlg.nPort[i], i);
 					doc.config.SetParamInt(Config.strCommOnline, dlg.bOnline[i] ? 1 : 0, i);
@@ -1015,7 +1015,7 @@ namespace XConsole
 		private void OnSynchronize(object sender, EventArgs e)
 		{
 			bool bSync = false;
-			for (int dev = 0; dev < 16; dev++)
+			for (int dev = 0; dev < Sys.nDevMax; dev++)
 			{
 				if (port[dev].bConnect)
 				{
@@ -1049,11 +1049,11 @@ namespace XConsole
 			DlgMsgBox dlg = new DlgMsgBox(msl.Get_Message(47, sys.Is_ch()), "Confirm", Color.Red, 1);
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
-				OpenFileDialog dlg2 = new OpenFileDialog();
-				dlg2.Filter = "All files (*.*)|*.*";
-				if (dlg2.ShowDialog() == DialogResult.OK)
+				OpenFileDialog dlgOpen = new OpenFileDialog();
+				dlgOpen.Filter = "All files (*.*)|*.*";
+				if (dlgOpen.ShowDialog() == DialogResult.OK)
 				{
-					port[0].Upgrade(dlg2.FileName);
+					port[0].Upgrade(dlgOpen.FileName);
 				}
 			}
 		}
