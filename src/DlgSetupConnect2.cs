@@ -171,7 +171,7 @@ namespace XConsole {
         private void init ( ) {
             radioPort.Location = new Point (79, 15);
             radioPort.Size = new Size (121, 24);
-            radioPort.SetText = "Serial Port/USB";
+            radioPort.strText = "Serial Port/USB";
             // RadioUpdate tells the radios apart by index. Only -1 means port and anything else
             // means Ethernet.
             radioPort.index = -1;
@@ -182,7 +182,7 @@ namespace XConsole {
             radioNet.Location = new Point (radioPort.Left + radioPort.Width + 10,
                 radioPort.Top);
             radioNet.Size = new Size (180, 24);
-            radioNet.SetText = "CAT-5 Ethernet";
+            radioNet.strText = "CAT-5 Ethernet";
             radioNet.index = -2;
             gB.Controls.Add (radioNet);
 
@@ -432,10 +432,10 @@ namespace XConsole {
     }
 
     /// <summary>
-    /// Draws SetText itself, centred, instead of Text. When checked, the text shifts down 1 px.
+    /// Draws strText itself, centred, instead of Text. When checked, the text shifts down 1 px.
     /// </summary>
     public class radioButton : System.Windows.Forms.RadioButton {
-        public string SetText = "";
+        public string strText = "";
         public int index = -1;
 
         protected override void OnPaint(System.Windows.Forms.PaintEventArgs e) {
@@ -448,7 +448,7 @@ namespace XConsole {
             if (Checked)
                 r.Offset(0, 1);
             System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(ForeColor);
-            e.Graphics.DrawString(SetText, Font, brush, r, sf);
+            e.Graphics.DrawString(strText, Font, brush, r, sf);
             brush.Dispose();
             sf.Dispose();
         }
