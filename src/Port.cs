@@ -217,7 +217,6 @@ namespace XConsole
 
         private void PortRx()
         {
-            int index;
             int count = 0;
             byte[] buffer = new byte[Sys.nDevPortBufMax];
 
@@ -265,8 +264,7 @@ namespace XConsole
                 && ((this.nRxRdPtr <= this.nRxWrPtr) || (count >= (this.nRxRdPtr - this.nRxWrPtr)));
             if (!bOverflow)
             {
-                index = 0;
-                for (; index < count; index++)
+                for (int index = 0; index < count; index++)
                 {
                     this.nRx[this.nRxWrPtr] = buffer[index];
                     this.nRxWrPtr++;
