@@ -598,11 +598,11 @@ namespace XConsole
 		{
 			string str = "";
 			string strName, strMod;
-			double x, y;
-			int nCtlID, nDat, nDataMax;
-			string strSubMod, strData;
-			int i, j, k;
-			int n, z;
+			double x;
+			int nCtlID, nDat;
+			string strData;
+			int i, k;
+			int n;
 			int nDev, nIO, nCh, nAux;
 
 			for (int nID = 0; nID < doc.WndCtlCount(nWndID); nID++)
@@ -619,7 +619,6 @@ namespace XConsole
 				nDat = doc.DatGet(strMod, nDev, nIO, nCh, nAux);
 				strData = doc.DatGetStr(strMod, nDev, nIO, nCh, nAux, true);
 
-				bool bGain = true;
 				if (strName != "")
 				{
 					if (sys.SubString(strName, 0, 1) == "%")
@@ -678,7 +677,6 @@ namespace XConsole
 							// EQ
 							if (!ModLocked("EQL0", nIO, nAux))
 							{
-								j = 0;
 								k = 0;
 								// This counts PEQ bands that are not bypassed and have a nonzero
 								// level, and shows the count followed by message 138.
@@ -697,7 +695,6 @@ namespace XConsole
 							}
 							if (!ModLocked("EQL1", nIO, nAux) && doc.IsDatExist("Int_EQL1", nDev, nIO, nCh))
 							{
-								j = 0;
 								k = 0;
 								for (i = 0; i < Sys.nGEQBandMax; i++)
 								{
@@ -717,7 +714,6 @@ namespace XConsole
 							// XR
 							if (!ModLocked("XRT0", nIO, nAux) && doc.IsDatExist("Int_XRT0", nDev, nIO, nCh))
 							{
-								j = 0;
 								k = 0;
 								// Entry 0 adds 1 and entry 1 adds 2, giving HP for 1, LP for 2 and
 								// BP for 3.
